@@ -5,7 +5,6 @@ using Android.Provider;
 using AndroidX.Preference;
 using Microsoft.AppCenter.Crashes;
 using myDepartures.Model;
-using myDepartures.Services.Models;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

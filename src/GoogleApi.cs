@@ -36,7 +36,7 @@ namespace myDepartures
             string response = string.Empty;
             // The second argument is an absolute URL, so it replaces the ms-appx base entirely;
             // the place text is inserted without escaping.
-            var uri = new Uri(new Uri("ms-appx://"), $"https://maps.googleapis.com/maps/api/place/findplacefromtext/json?input={place}&inputtype=textquery&fields=geometry&key={Application.Context.GetString(Resource.String.MapApiKey)}");
+            var uri = new Uri(new Uri("ms-appx://"), $"{Application.Context.GetString(Resource.String.google_maps_url)}/maps/api/place/findplacefromtext/json?input={place}&inputtype=textquery&fields=geometry&key={Application.Context.GetString(Resource.String.MapApiKey)}");
 
             var client = new HttpClient();
 

@@ -29,7 +29,7 @@ namespace myDepartures
             try
             {
                 // Create a POST request with dynamic content
-                string url = "https://account.api.here.com/oauth2/token";
+                string url = Android.App.Application.Context.GetString(Resource.String.here_account_url) + "/oauth2/token";
                 string oauthAppKey = Android.App.Application.Context.GetString(Resource.String.kh_app_id);
                 string oauthSecret = Android.App.Application.Context.GetString(Resource.String.kh_app_sec);
 
@@ -141,7 +141,7 @@ namespace myDepartures
             UpdateStarted?.Invoke(this, EventArgs.Empty);
 
             // Get the result from the request, this could throw an execption that should be catch in the  call using this method.
-            string paramsQuery = $"https://transit.hereapi.com/v8/stations?in={lat.ToString(CultureInfo.InvariantCulture)},{lon.ToString(CultureInfo.InvariantCulture)}&return=transport";
+            string paramsQuery = $"{Android.App.Application.Context.GetString(Resource.String.here_transit_url)}/v8/stations?in={lat.ToString(CultureInfo.InvariantCulture)},{lon.ToString(CultureInfo.InvariantCulture)}&return=transport";
             string jsonResponse = string.Empty;
             // The absolute https string replaces the base URI when combined, so the final request
             // goes to the https address.
@@ -209,7 +209,7 @@ namespace myDepartures
             UpdateStarted?.Invoke(this, EventArgs.Empty);
 
             // Get the result from the request, this could throw an execption that should be catch in the  call using this method.
-            string paramsQuery = $"https://transit.hereapi.com/v8/departures?ids={ids}&maxPerBoard=50&maxPerTransport=10";
+            string paramsQuery = $"{Android.App.Application.Context.GetString(Resource.String.here_transit_url)}/v8/departures?ids={ids}&maxPerBoard=50&maxPerTransport=10";
             string jsonResponse = string.Empty;
             Uri uri = new Uri(new Uri("ms-appx://"), paramsQuery);
             HttpClient client = new HttpClient();
@@ -285,7 +285,7 @@ namespace myDepartures
             UpdateStarted?.Invoke(this, EventArgs.Empty);
 
             // Get the result from the request, this could throw an execption that should be catch in the  call using this method.
-            string paramsQuery = $"https://transit.hereapi.com/v8/departures?in={latitude.ToString(CultureInfo.InvariantCulture)},{longitude.ToString(CultureInfo.InvariantCulture)};r={radius}&maxPerBoard=50&maxPerTransport=10";
+            string paramsQuery = $"{Android.App.Application.Context.GetString(Resource.String.here_transit_url)}/v8/departures?in={latitude.ToString(CultureInfo.InvariantCulture)},{longitude.ToString(CultureInfo.InvariantCulture)};r={radius}&maxPerBoard=50&maxPerTransport=10";
             string jsonResponse = string.Empty;
             Uri uri = new Uri(new Uri("ms-appx://"), paramsQuery);
             HttpClient client = new HttpClient();
@@ -361,7 +361,7 @@ namespace myDepartures
             UpdateStarted?.Invoke(this, EventArgs.Empty);
 
             // Get the result from the request, this could throw an execption that should be catch in the  call using this method. Limited to show only 6 results
-            string paramsQuery = $"https://transit.hereapi.com/v8/routes?origin={origin}&destination={destination}&alternatives=6&pedestrian[maxDistance]=500&return=travelSummary";
+            string paramsQuery = $"{Android.App.Application.Context.GetString(Resource.String.here_transit_url)}/v8/routes?origin={origin}&destination={destination}&alternatives=6&pedestrian[maxDistance]=500&return=travelSummary";
             string jsonResponse = string.Empty;
             Uri uri = new Uri(new Uri("ms-appx://"), paramsQuery);
             HttpClient client = new HttpClient();

@@ -8,7 +8,6 @@ using Android.Widget;
 using AndroidX.Core.Content;
 using GalaSoft.MvvmLight.Ioc;
 using Microsoft.AppCenter.Crashes;
-using myDepartures._helpers;
 using myDepartures.Model;
 using myDepartures.Model_HereAPI2;
 using System;
@@ -174,7 +173,7 @@ namespace myDepartures
 
             remoteView.SetInt(Resource.Id.imgWalk, "setColorFilter", DataStoreHelper.LoadValueInt("WidgetLineIdentifierColor", 0));
 
-            Intent fillInIntent = new Intent(Application.Context, typeof(MyWidgetRoutesProvider));
+            Intent fillInIntent = new Intent(Application.Context, typeof(AppWidgetRoutes));
             // The action is prefixed with the package name so the provider can tell item clicks
             // apart from other broadcasts.
             fillInIntent.SetAction(Xamarin.Essentials.AppInfo.PackageName + ".WIDGET_ITEM_CLICK");

@@ -9,7 +9,6 @@ using AndroidX.Core.Content;
 
 using GalaSoft.MvvmLight.Ioc;
 using Microsoft.AppCenter.Crashes;
-using myDepartures._helpers;
 using myDepartures.Model;
 using myDepartures.Model_HereAPI2;
 
@@ -175,7 +174,7 @@ namespace myDepartures
                 // delay.
                 remoteView.SetViewVisibility(Resource.Id.timeTextViewDelta, ViewStates.Gone);
             }
-            Intent fillInIntent = new Intent(Application.Context, typeof(MyWidgetDeparturesProvider));
+            Intent fillInIntent = new Intent(Application.Context, typeof(AppWidgetDepartures));
             fillInIntent.SetAction(Xamarin.Essentials.AppInfo.PackageName + ".WIDGET_ITEM_CLICK");
             fillInIntent.PutExtra("ID", widgetData.Id); // Tell the AppWidgetProvider what cell was touched (for onReceive)
             remoteView.SetOnClickFillInIntent(Resource.Id.Holder, fillInIntent);

@@ -13,7 +13,6 @@ using Android.Graphics;
 using myDepartures.Fragments;
 using AndroidX.AppCompat.Widget;
 using Xamarin.Essentials;
-using myDepartures.Model_HereAPI;
 using AndroidX.RecyclerView.Widget;
 using Microsoft.AppCenter.Crashes;
 using Android.Gms.Maps.Model;

@@ -11,7 +11,6 @@ using myDepartures.Adapters;
 using myDepartures.Model;
 using myDepartures.Model_HereAPI2;
 using Android.Text;
-using myDepartures.Tools;
 using myDepartures.ViewModel;
 using GalaSoft.MvvmLight.Command;
 using Xamarin.Essentials;
@@ -22,10 +21,8 @@ using Android.Speech.Tts;
 using AndroidX.AppCompat.App;
 using AndroidX.Preference;
 using GalaSoft.MvvmLight.Messaging;
-using myDepartures.Tools.Messages;
 using Google.Android.Material.Button;
 using Google.Android.Material.TextField;
-using EasyDepartures;
 using AndroidX.CardView.Widget;
 using Google.Android.Material.AppBar;
 

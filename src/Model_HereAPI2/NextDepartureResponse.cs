@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace myDepartures.Model_HereAPI2
+{
+    public class NextDepartureResponse
+    {
+        public List<Board> boards { get; set; }
+    }
+}
