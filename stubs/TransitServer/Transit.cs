@@ -143,7 +143,9 @@ namespace TransitServer
                 {
                     int i = dir.IndexOf(board);
                     if (i == dir.Stops.Length - 1) continue;
-                    foreach (var trip in dir.TripsAt(i, atStation, atStation + Horizon).Take(alternatives + 2))
+                    // Enough first trips that, after dropping those that wait for the same later
+                    // connection, alternatives + 1 routes are usually left.
+                    foreach (var trip in dir.TripsAt(i, atStation, atStation + Horizon).Take(4 * (alternatives + 1) + 2))
                     {
                         for (int j = i + 1; j < dir.Stops.Length; j++)
                         {

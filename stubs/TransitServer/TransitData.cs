@@ -207,8 +207,8 @@ namespace TransitServer
 
         /// <summary>
         /// Trips passing stop index from..until (instants), ordered by time. Trip k of a service day
-        /// leaves the first stop at FirstDeparture + k * headway (local clock, counted from local
-        /// midnight) while that is not after LastDeparture.
+        /// leaves the first stop at FirstDeparture + k * headway (the city's clock) while that is not
+        /// after LastDeparture; each stop follows after the travel minutes before it.
         /// </summary>
         public List<Trip> TripsAt(int stopIndex, DateTimeOffset from, DateTimeOffset until)
         {
@@ -220,7 +220,9 @@ namespace TransitServer
             for (int dayOffset = -1; dayOffset <= 1; dayOffset++)
             {
                 var day = today.AddDays(dayOffset);
-                var midnight = new DateTimeOffset(TimeZoneInfo.ConvertTimeToUtc(DateTime.SpecifyKind(day, DateTimeKind.Unspecified), zone), TimeSpan.Zero);
+                // As GTFS counts: from noon minus 12 hours, so times stay right on a day the clocks change.
+                var noon = DateTime.SpecifyKind(day.AddHours(12), DateTimeKind.Unspecified);
+                var midnight = new DateTimeOffset(TimeZoneInfo.ConvertTimeToUtc(noon, zone), TimeSpan.Zero).AddHours(-12);
                 var firstAtStop = midnight.AddMinutes(Line.FirstMinute + Offsets[stopIndex]);
                 long k = Math.Max(0, (long)Math.Ceiling((from - firstAtStop).TotalMinutes / headway));
                 for (; k <= lastK; k++)
