@@ -403,6 +403,7 @@ namespace Android.Content
                 if (!files.TryGetValue(name, out var file))
                 {
                     file = files[name] = new SharedPreferences(name);
+                    file.HostLoad();
                 }
                 return file;
             }
@@ -518,8 +519,10 @@ namespace Android.Content
             return Equals(a, b);
         }
 
-        // The phone keeps the file on its storage.
+        // The phone keeps the file on its storage and reads it back in a new process.
         partial void HostSave();
+
+        partial void HostLoad();
 
         sealed partial class Editor : Java.Lang.Object, ISharedPreferencesEditor
         {

@@ -104,6 +104,11 @@ namespace Android.OS
 
         public bool PostDelayed(Action action, long delayMillis)
         {
+            if (context is Android.Phone.UiThread ui)
+            {
+                ui.PostDelayed(action, delayMillis);
+                return true;
+            }
             Task.Delay(TimeSpan.FromMilliseconds(Math.Max(0, delayMillis))).ContinueWith(_ => Post(action), TaskScheduler.Default);
             return true;
         }

@@ -354,6 +354,8 @@ namespace Android.Views
             }
             children.Insert(index, child);
             child.Parent = this;
+            // A child added without layout params gets the group's defaults, as addView does.
+            child.LayoutParameters ??= new LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent);
             ChildViewAdded?.Invoke(this, new ChildViewAddedEventArgs(this, child));
         }
 

@@ -227,6 +227,15 @@ namespace Android.Widget
         }
     }
 
+    // An indeterminate spinner; layouts show it while work runs.
+    public partial class ProgressBar : View
+    {
+        public ProgressBar(Context context)
+            : base(context)
+        {
+        }
+    }
+
     public partial class ImageButton : ImageView
     {
         public ImageButton(Context context)
@@ -375,7 +384,19 @@ namespace Android.Widget
         {
         }
 
-        public IListAdapter Adapter { get; set; }
+        IListAdapter adapter;
+
+        public IListAdapter Adapter
+        {
+            get => adapter;
+            set
+            {
+                adapter = value;
+                HostAdapterChanged();
+            }
+        }
+
+        partial void HostAdapterChanged();
     }
 
     public partial interface IFilterable : IJavaObject
@@ -394,6 +415,7 @@ namespace Android.Widget
         {
             var text = constraint == null ? null : new CharSequence(constraint);
             var context = SynchronizationContext.Current;
+            context?.OperationStarted();
             Task.Run(() => PerformFiltering(text)).ContinueWith(done =>
             {
                 var results = done.IsFaulted ? new FilterResults() : done.Result;
@@ -404,6 +426,7 @@ namespace Android.Widget
                 else
                 {
                     context.Post(_ => PublishResults(text, results), null);
+                    context.OperationCompleted();
                 }
             }, TaskScheduler.Default);
         }

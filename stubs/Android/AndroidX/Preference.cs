@@ -26,6 +26,9 @@ namespace AndroidX.Preference
 
         public bool Visible { get; set; } = true;
 
+        // Preferences keep their values in the default SharedPreferences.
+        protected ISharedPreferences Store => PreferenceManager.GetDefaultSharedPreferences(Context);
+
         public event EventHandler<PreferenceClickEventArgs> PreferenceClick;
 
         // What a tap on the preference does.
@@ -58,11 +61,56 @@ namespace AndroidX.Preference
         }
     }
 
+    // A choice among entries; the chosen entry value is stored as a string under Key.
     public partial class ListPreference : DialogPreference
     {
         public ListPreference(Context context)
             : base(context)
         {
+        }
+
+        public string[] Entries { get; set; }
+
+        public string[] EntryValues { get; set; }
+
+        public string Value
+        {
+            get => Store.GetString(Key, null);
+            set => Store.Edit().PutString(Key, value).Commit();
+        }
+    }
+
+    // An on/off switch stored as a boolean under Key.
+    public partial class SwitchPreferenceCompat : Preference
+    {
+        public SwitchPreferenceCompat(Context context)
+            : base(context)
+        {
+        }
+
+        public bool Checked
+        {
+            get => Store.GetBoolean(Key, false);
+            set => Store.Edit().PutBoolean(Key, value).Commit();
+        }
+    }
+
+    // A slider stored as an int under Key.
+    public partial class SeekBarPreference : Preference
+    {
+        public SeekBarPreference(Context context)
+            : base(context)
+        {
+        }
+
+        public int Min { get; set; }
+
+        public int Max { get; set; } = 100;
+
+        public int Value
+        {
+            get => Store.GetInt(Key, Min);
+            set => Store.Edit().PutInt(Key, value).Commit();
         }
     }
 

@@ -87,6 +87,7 @@ namespace AndroidX.ViewPager2.Widget
                 return;
             }
             currentItem = item;
+            HostPageChanged();
             foreach (var callback in callbacks.ToArray())
             {
                 callback.OnPageSelected(item);
@@ -99,6 +100,9 @@ namespace AndroidX.ViewPager2.Widget
         }
 
         partial void HostAdapterChanged();
+
+        // The phone resumes the new page and pauses the old one before the callbacks run.
+        partial void HostPageChanged();
 
         public abstract partial class OnPageChangeCallback : Java.Lang.Object
         {

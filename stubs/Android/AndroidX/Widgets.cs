@@ -19,9 +19,13 @@ namespace AndroidX.CardView.Widget
 
         public ColorStateList CardBackgroundColor { get; private set; } = ColorStateList.ValueOf(unchecked((int)0xFFFFFFFF));
 
+        // True once the app has set the colour.
+        internal bool CardColorSet { get; private set; }
+
         public virtual void SetCardBackgroundColor(int color)
         {
             CardBackgroundColor = ColorStateList.ValueOf(color);
+            CardColorSet = true;
         }
     }
 }

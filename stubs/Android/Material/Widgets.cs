@@ -208,6 +208,8 @@ namespace Google.Android.Material.TextField
         {
         }
 
+        public string Hint { get; set; }
+
         public string Error { get; set; }
 
         public Drawable EndIconDrawable { get; set; } = new Drawable();
