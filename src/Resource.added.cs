@@ -57,12 +57,6 @@ namespace myDepartures {
 			// aapt resource value: 0x7f01000f
 			public const int slide_out_right_fragment = 2130771983;
 			
-			static Animation() {
-				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
-			}
-			
-			private Animation() {
-			}
 		}
 		
 		public partial class Attribute {
@@ -70,12 +64,6 @@ namespace myDepartures {
 			// aapt resource value: 0x7f040000
 			public const int cardview_light_background = 2130968576;
 			
-			static Attribute() {
-				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
-			}
-			
-			private Attribute() {
-			}
 		}
 		
 		public partial class Color {
@@ -164,12 +152,6 @@ namespace myDepartures {
 			// aapt resource value: 0x7f06001b
 			public const int yellow_700 = 2131099675;
 			
-			static Color() {
-				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
-			}
-			
-			private Color() {
-			}
 		}
 		
 		public partial class Dimension {
@@ -177,12 +159,6 @@ namespace myDepartures {
 			// aapt resource value: 0x7f070000
 			public const int text_size_normal = 2131165184;
 			
-			static Dimension() {
-				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
-			}
-			
-			private Dimension() {
-			}
 		}
 		
 		public partial class Drawable {
@@ -238,12 +214,6 @@ namespace myDepartures {
 			// aapt resource value: 0x7f080010
 			public const int tram_image = 2131230736;
 			
-			static Drawable() {
-				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
-			}
-			
-			private Drawable() {
-			}
 		}
 		
 		public partial class Id {
@@ -338,9 +308,6 @@ namespace myDepartures {
 			// aapt resource value: 0x7f0a001d
 			public const int constraintLayout = 2131361821;
 			
-			// aapt resource value: 0x7f0a001e
-			public const int content_frame = 2131361822;
-			
 			// aapt resource value: 0x7f0a001f
 			public const int coverageLink = 2131361823;
 			
@@ -398,9 +365,6 @@ namespace myDepartures {
 			// aapt resource value: 0x7f0a0031
 			public const int foregroundColor = 2131361841;
 			
-			// aapt resource value: 0x7f0a0032
-			public const int fragmentContainer = 2131361842;
-			
 			// aapt resource value: 0x7f0a0033
 			public const int fragmentLayoutOpacity = 2131361843;
 			
@@ -409,9 +373,6 @@ namespace myDepartures {
 			
 			// aapt resource value: 0x7f0a0035
 			public const int fragment_nearToMe = 2131361845;
-			
-			// aapt resource value: 0x7f0a0036
-			public const int fragmentholder = 2131361846;
 			
 			// aapt resource value: 0x7f0a0037
 			public const int headsignTextView = 2131361847;
@@ -815,12 +776,6 @@ namespace myDepartures {
 			// aapt resource value: 0x7f0a00bc
 			public const int widgetsList = 2131361980;
 			
-			static Id() {
-				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
-			}
-			
-			private Id() {
-			}
 		}
 		
 		public partial class Layout {
@@ -980,12 +935,6 @@ namespace myDepartures {
 			// aapt resource value: 0x7f120005
 			public const int UserData_US = 2131886085;
 			
-			static Raw() {
-				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
-			}
-			
-			private Raw() {
-			}
 		}
 		
 		public partial class String {
@@ -1165,12 +1114,6 @@ namespace myDepartures {
 			// aapt resource value: 0x7f130003
 			public const int ThemeOverlay_App_MaterialAlertDialog_Information = 2131951619;
 			
-			static Style() {
-				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
-			}
-			
-			private Style() {
-			}
 		}
 		
 		public partial class Xml {
@@ -1184,12 +1127,6 @@ namespace myDepartures {
 			// aapt resource value: 0x7f140002
 			public const int settings = 2132017154;
 			
-			static Xml() {
-				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
-			}
-			
-			private Xml() {
-			}
 		}
 		
 	}

@@ -52,7 +52,7 @@ namespace myDepartures
             ad_view_container = FindViewById<FrameLayout>(Resource.Id.ad_view_container);
             gdprHelper_ConsentSDK = new GDPRHelper_ConsentSDK(this);
 
-            transaction.Replace(Resource.Id.fragmentholder, fragmentForSongs);
+            transaction.Replace(Resource.Id.fragment_nearToMe, fragmentForSongs);
             transaction.Commit();
         }
 

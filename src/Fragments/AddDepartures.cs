@@ -161,7 +161,7 @@ namespace myDepartures.Fragments
                 Resource.Animation.enter_left_to_right,
                 Resource.Animation.exit_left_to_right);
 
-            transaction.Replace(Resource.Id.content_frame, fragment, "MapFragment");
+            transaction.Replace(Resource.Id.fragment_container, fragment, "MapFragment");
             transaction.AddToBackStack(null);
 
             transaction.Commit();

@@ -175,7 +175,7 @@ namespace myDepartures.Fragments
             transaction.SetCustomAnimations(Resource.Animation.fragment_enter, Resource.Animation.fragment_exit, Resource.Animation.fragment_pop_enter, Resource.Animation.fragment_pop_exit);
             // Replacing the content and adding to the back stack lets Back return to this screen,
             // which then runs OnResume again.
-            transaction.Replace(Resource.Id.content_frame, fragment);
+            transaction.Replace(Resource.Id.fragment_container, fragment);
             transaction.AddToBackStack(null);
             transaction.Commit();
         }
@@ -200,7 +200,7 @@ namespace myDepartures.Fragments
 
             AndroidX.Fragment.App.FragmentTransaction transaction = Activity.SupportFragmentManager.BeginTransaction();
             transaction.SetCustomAnimations(Resource.Animation.fragment_enter, Resource.Animation.fragment_exit, Resource.Animation.fragment_pop_enter, Resource.Animation.fragment_pop_exit);
-            transaction.Replace(Resource.Id.content_frame, fragment);
+            transaction.Replace(Resource.Id.fragment_container, fragment);
             transaction.AddToBackStack(null);
             transaction.Commit();
         }

@@ -133,7 +133,7 @@ namespace myDepartures.Fragments
                                Resource.Animation.enter_left_to_right,
                                Resource.Animation.exit_left_to_right);
 
-                            transaction.Replace(Resource.Id.content_frame, new AddDepartures(), "AddDepartures");
+                            transaction.Replace(Resource.Id.fragment_container, new AddDepartures(), "AddDepartures");
                             transaction.AddToBackStack("AddDepartures");
 
                             transaction.Commit();
@@ -150,7 +150,7 @@ namespace myDepartures.Fragments
 
                             // Unlike the departures branch, no fragment tag is given here, so
                             // FindFragmentByTag cannot find this screen.
-                            transaction.Replace(Resource.Id.content_frame, new AddRoutes());
+                            transaction.Replace(Resource.Id.fragment_container, new AddRoutes());
                             transaction.AddToBackStack("AddRoutes");
 
                             transaction.Commit();
@@ -239,7 +239,7 @@ namespace myDepartures.Fragments
                         Resource.Animation.enter_left_to_right,
                         Resource.Animation.exit_left_to_right);
 
-                    transaction.Replace(Resource.Id.content_frame, new DeparturesDetail());
+                    transaction.Replace(Resource.Id.fragment_container, new DeparturesDetail());
                     // A null back-stack name still lets the Back button return to this list.
                     transaction.AddToBackStack(null);
 
@@ -255,7 +255,7 @@ namespace myDepartures.Fragments
                         Resource.Animation.enter_left_to_right,
                         Resource.Animation.exit_left_to_right);
 
-                    transaction.Replace(Resource.Id.content_frame, new RoutesDetail());
+                    transaction.Replace(Resource.Id.fragment_container, new RoutesDetail());
                     transaction.AddToBackStack(null);
 
                     transaction.Commit();

@@ -109,7 +109,7 @@ namespace myDepartures.Fragments
             if (NearToMeVM.WidgetDeparturesData.Boards == null || NearToMeVM.WidgetDeparturesData.Boards.Count == 0)
             {
                 NearToMeNotFound nearToMeNotFoundFragment = new NearToMeNotFound();
-                fragmentTransaction.Replace(Resource.Id.fragmentContainer, nearToMeNotFoundFragment);
+                fragmentTransaction.Replace(Resource.Id.fragment_nearToMe, nearToMeNotFoundFragment);
                 // Replaced without a back stack entry, so Back does not return to this loading
                 // screen.
                 fragmentTransaction.Commit();
@@ -120,13 +120,13 @@ namespace myDepartures.Fragments
                 Bundle arguments = new Bundle();
                 arguments.PutInt("BoardIndex", 0);
                 nearToMeDeparturesFragment.Arguments = arguments;
-                fragmentTransaction.Replace(Resource.Id.fragmentContainer, nearToMeDeparturesFragment);
+                fragmentTransaction.Replace(Resource.Id.fragment_nearToMe, nearToMeDeparturesFragment);
                 fragmentTransaction.Commit();
             }
             else
             {
                 NearToMeSelectStation nearToMeSelectfragment = new NearToMeSelectStation();
-                fragmentTransaction.Replace(Resource.Id.fragmentContainer, nearToMeSelectfragment);
+                fragmentTransaction.Replace(Resource.Id.fragment_nearToMe, nearToMeSelectfragment);
                 fragmentTransaction.Commit();
             }
         }

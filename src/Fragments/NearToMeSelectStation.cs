@@ -82,7 +82,7 @@ namespace myDepartures.Fragments
             Bundle arguments = new Bundle();
             arguments.PutInt("BoardIndex", e);
             nearToMeDeparturesFragment.Arguments = arguments;
-            fragmentTransaction.Replace(Resource.Id.fragmentContainer, nearToMeDeparturesFragment);
+            fragmentTransaction.Replace(Resource.Id.fragment_nearToMe, nearToMeDeparturesFragment);
             // Kept on the back stack so Back returns to this station list.
             fragmentTransaction.AddToBackStack(null);
             fragmentTransaction.Commit();
