@@ -115,7 +115,7 @@ namespace myDepartures
             colorPalete.IsExpanded = true;
             // The adapter survives pause/resume, so it is created only once.
             if (colorPalete.Adapter == null)
-                colorPalete.Adapter = new Adapters.ColorGridViewAdapter(this.Activity, ColorPalete) { ItemResource = Resource.Layout.Row_Color_Picker };
+                colorPalete.Adapter = new Adapters.ColorGridViewAdapter(this.Activity, ColorPalete) { ItemResource = Resource.Layout.ColorGridItem };
 
             hexColor.InputType = Android.Text.InputTypes.TextFlagNoSuggestions;
             hexColor.Text = GetHexColor(CurrentColor);

@@ -810,9 +810,6 @@ namespace myDepartures {
 			// aapt resource value: 0x7f0d00b7
 			public const int RouteNestedItem = 2131558583;
 			
-			// aapt resource value: 0x7f0d00b8
-			public const int Row_Color_Picker = 2131558584;
-			
 			// aapt resource value: 0x7f0d00b9
 			public const int StationItem = 2131558585;
 			

@@ -198,6 +198,11 @@ namespace Android.Views
                 focused = false;
                 FocusChange?.Invoke(this, new FocusChangeEventArgs(false));
             }
+            else
+            {
+                // A group clears the focus of the descendant that has it.
+                FindFocus()?.ClearFocus();
+            }
         }
 
         public virtual View FindFocus() => focused ? this : null;

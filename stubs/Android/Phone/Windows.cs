@@ -100,6 +100,12 @@ public sealed partial class Phone
         {
             group.Check(view.Id);
         }
+        // A touch listener that consumes the touch takes it instead of the click, as on Android.
+        if (view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Down, 0, 0, 0)))
+        {
+            view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Up, 0, 0, 0));
+            return;
+        }
         var handled = view.PerformClick();
         var grid = view.Parent as GridView;
         for (View v = view; !handled && grid == null && v.Parent is View parent; v = parent)
