@@ -198,15 +198,22 @@ namespace Android.Graphics
         }
     }
 
-    // Nothing is drawn on the text screen.
+    // Nothing is drawn on the text screen; the last filled colour and text are kept for the phone
+    // to tell what the app drew under a swiped row.
     public partial class Canvas : Java.Lang.Object
     {
+        internal Color? Fill { get; private set; }
+
+        internal string Text { get; private set; }
+
         public void DrawRoundRect(RectF rect, float rx, float ry, Paint paint)
         {
+            Fill = paint.PaintStyle == Paint.Style.Stroke ? Fill : paint.Color;
         }
 
         public void DrawText(string text, float x, float y, Paint paint)
         {
+            Text = text;
         }
     }
 }

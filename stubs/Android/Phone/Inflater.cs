@@ -90,7 +90,13 @@ internal static class Inflater
             {
                 throw new InflateException(tag + " cannot hold child views");
             }
-            group.AddView(Build(phone, context, child));
+            var childView = Build(phone, context, child);
+            group.AddView(childView);
+            // A toggle group starts with the button its layout checks.
+            if (group is Google.Android.Material.Button.MaterialButtonToggleGroup toggles && (string)child.Attribute(AppPackage.AndroidNs + "checked") == "true")
+            {
+                toggles.Check(childView.Id);
+            }
         }
         return view;
     }

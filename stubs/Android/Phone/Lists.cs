@@ -47,6 +47,10 @@ public sealed partial class Phone
             Touch(view, MotionEventActions.Move, dx, 0);
             callback.OnChildDraw(canvas, view, holder, dx, 0, ItemTouchHelper.ActionStateSwipe, true);
         }
+        if (canvas.Text != null)
+        {
+            output.AppendLine("(drawn under the row: " + Quote(canvas.Text) + " on " + canvas.Fill + ")");
+        }
         Touch(view, MotionEventActions.Up, dx, 0);
         var release = callback.ConvertToAbsoluteDirection(callback.GetMovementFlags(view, holder), 0);
         if (((release >> 8) & dir) != 0 && Math.Abs(dx) > width * 0.5f)
