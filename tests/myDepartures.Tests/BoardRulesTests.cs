@@ -47,5 +47,37 @@ namespace myDepartures.Tests
             Assert.Equal(new[] { 1, 9 }, data.RequestedDepartures.Select(x => x.Time.Minute));
             Assert.Equal(new[] { 1, 3, 9 }, data.AllDepartures.Select(x => x.Time.Minute));
         }
+
+        [Fact]
+        public void BoardsFilteredDropsABoardWhoseDeparturesAllEndThere()
+        {
+            var data = Board();
+            data.Boards.Add(new Board { Place = new Place { Id = "c", Name = "Gamma" }, Departures = new List<Departure> { At(4, "5", "Gamma") } });
+
+            Assert.Equal(new[] { "a", "b" }, data.BoardsFiltered.Select(x => x.Place.Id));
+        }
+
+        private static Section Leg(string type, int from, int to, string fromName, string toName) => new Section
+        {
+            Type = type,
+            Departure = new Departure { Time = At(from, "", "").Time, Place = new Place { Name = fromName } },
+            Arrival = new Departure { Time = At(to, "", "").Time, Place = new Place { Name = toName } },
+        };
+
+        // A trip starts with its first walk and lasts to its last arrival; a route board is named
+        // after the stations its first trip rides from and to, else after the searched texts.
+        [Fact]
+        public void ATripRunsFromItsFirstWalkAndNamesItsBoard()
+        {
+            var data = new WidgetRouteData { SearchStringDeparture = "Home", SearchStringArrival = "Work" };
+            Assert.Equal("Home - Work", data.Name);
+
+            data.Routes.Add(new Route { Sections = { Leg("pedestrian", 2, 6, "Home", "Alpha"), Leg("transit", 8, 20, "Alpha", "Beta"), Leg("transit", 23, 31, "Beta", "Gamma"), Leg("pedestrian", 31, 38, "Gamma", "Work") } });
+
+            var trip = data.Routes[0];
+            Assert.Equal(2, trip.DepartureTime.Minute);
+            Assert.Equal(TimeSpan.FromMinutes(36), trip.Duration);
+            Assert.Equal("Alpha - Gamma", data.Name);
+        }
     }
 }
