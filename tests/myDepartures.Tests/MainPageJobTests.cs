@@ -36,19 +36,24 @@ namespace myDepartures.Tests
 
         private static string FirstCard(string screen) => screen.Split("[1] CardView")[1].Split("[2] CardView")[0];
 
+        // Cards stamped in the minute given or in the present one.
+        private static int Stamped(string screen, string since) =>
+            new[] { since, DateTime.Now.ToShortTimeString() }.Distinct().Sum(t => Count(screen, "#updateTime \"Updated: " + t + "\""));
+
         // Job 4: a right swipe (drawn "UPDATE") and the menu's Update fetch under the progress label
         // and stamp the time; a second refresh within 10 s and one offline are refused.
         [Fact]
         public void RefreshFetchesNewDataAndStampsTheTime()
         {
             using var phone = MainPage();
+            var since = DateTime.Now.ToShortTimeString();
             Assert.Contains("(drawn under the row: \"UPDATE\"", phone.Do("swipe recyclerView 1 right"));
             Assert.Contains("#updatingLabel \"" + phone.AppString("transit_updating") + "\"", phone.Screen());
             phone.Wait();
             var screen = phone.Screen();
             Assert.DoesNotContain("#updatingLabel", screen);
             Assert.Contains("#departureTime", screen);
-            Assert.Equal(1, Count(screen, "Updated: 00:00"));
+            Assert.Equal(1, Stamped(screen, since));
 
             phone.Do("swipe recyclerView 1 right");
             phone.Wait();
@@ -59,7 +64,7 @@ namespace myDepartures.Tests
             phone.Wait();
             screen = phone.Screen();
             Assert.Contains("#routes_card_departure_time", screen);
-            Assert.Equal(0, Count(screen, "Updated: 00:00"));
+            Assert.Equal(2, Stamped(screen, since));
 
             phone.Do("network off");
             phone.Do("longtap constraintLayout 1");
