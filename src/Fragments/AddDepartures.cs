@@ -169,6 +169,7 @@ namespace myDepartures.Fragments
 
         private void Vm_ConnectionsUpdated(object sender, EventArgs e)
         {
+            resultsLayout.Visibility = stationsList.Visibility = ViewStates.Visible;
             refreshResults();
         }
 

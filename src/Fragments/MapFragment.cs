@@ -128,7 +128,7 @@ namespace myDepartures.Fragments
 
                 handler = (_sender, _e) =>
                 {
-                    ActivityCompat.RequestPermissions(Activity, new String[] { Manifest.Permission.AccessFineLocation }, MY_PERMISSIONS_REQUEST_FINELOCATION);
+                    RequestPermissions(new String[] { Manifest.Permission.AccessFineLocation }, MY_PERMISSIONS_REQUEST_FINELOCATION);
                     DataStoreHelper.SaveValue("RequestPermissionsPassed", true);
                 };
 
