@@ -68,7 +68,8 @@ namespace Xamarin.Essentials
         // Answers a position request from the phone's position; with none set there is no fix (null).
         public static Func<GeolocationRequest, CancellationToken, Task<Location>> LocationProvider { get; set; }
 
+        // A request whose token is already cancelled ends at once with no fix, as the library's does.
         public static Task<Location> GetLocationAsync(GeolocationRequest request, CancellationToken cancelToken) =>
-            LocationProvider?.Invoke(request, cancelToken) ?? Task.FromResult<Location>(null);
+            (cancelToken.IsCancellationRequested ? null : LocationProvider?.Invoke(request, cancelToken)) ?? Task.FromResult<Location>(null);
     }
 }

@@ -212,7 +212,9 @@ public sealed partial class Phone
         }
         else
         {
+            // The system's permission dialog is an activity over the app's, which pauses.
             Dialogs.Add(request);
+            Pause(activity);
         }
     });
 
@@ -231,6 +233,10 @@ public sealed partial class Phone
         else
         {
             request.Activity.OnRequestPermissionsResult(request.RequestCode, request.Permissions, results);
+        }
+        if (request.Activity == Top && request.Activity.PhoneState == Started)
+        {
+            BringUp(request.Activity);
         }
     }
 
