@@ -88,6 +88,8 @@ namespace myDepartures.Fragments
             else
             {
                 ((AnimatedVectorDrawable)locationPin.Drawable).Start();
+                // OnPause cancelled the last one (the permission prompt pauses this screen).
+                cancellationTokenSource = new CancellationTokenSource();
                 // Waits for the position before the departure fetch below, so that fetch can use
                 // it.
                 await NearToMeVM.GetLocation(cancellationTokenSource.Token);
