@@ -72,15 +72,15 @@ namespace myDepartures.Fragments
 
 
         /// <summary>
-        /// The clicked position is passed on as the board index, so it must match the order of the
-        /// list the adapter shows.
+        /// The clicked position is in the filtered list the adapter shows; the board's index in
+        /// Boards is passed on.
         /// </summary>
         private void StationsAdapter_ItemClick(object sender, int e)
         {
             FragmentTransaction fragmentTransaction = Activity.SupportFragmentManager.BeginTransaction();
             NearToMeDepartures nearToMeDeparturesFragment = new NearToMeDepartures();
             Bundle arguments = new Bundle();
-            arguments.PutInt("BoardIndex", e);
+            arguments.PutInt("BoardIndex", NearToMeVM.WidgetDeparturesData.Boards.IndexOf(NearToMeVM.WidgetDeparturesData.BoardsFiltered[e]));
             nearToMeDeparturesFragment.Arguments = arguments;
             fragmentTransaction.Replace(Resource.Id.fragment_nearToMe, nearToMeDeparturesFragment);
             // Kept on the back stack so Back returns to this station list.
