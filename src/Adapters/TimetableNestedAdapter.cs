@@ -102,7 +102,7 @@ namespace myDepartures.Adapters
             else
                 holder.Delay.Visibility = ViewStates.Gone;
 
-            // The Tag holds the same localized string that SuggestionsFilter compares against, so
+            // The Tag holds the same localized string that NearToMeDepartures compares against, so
             // a tapped icon can be turned back into a mode; other modes keep the recycled row's
             // icon and tag.
             switch (departure.Transport.SimpleMode)
@@ -224,21 +224,21 @@ namespace myDepartures.Adapters
 
                 if (!string.IsNullOrEmpty(transportType))
                 {
-                    // The mode name is compared without regard to case against the same localized
-                    // strings used for icon tags; a name matching no mode leaves the list
+                    // The mode name is compared without regard to case against the chip labels
+                    // NearToMeDepartures sets; a name matching no mode leaves the list
                     // unfiltered by mode.
                     var mode = TransitModesSimple.other;
 
-                    if (transportType.Equals(Android.App.Application.Context.Resources.GetString(Resource.String.bus), StringComparison.OrdinalIgnoreCase))
+                    if (transportType.Equals(Android.App.Application.Context.Resources.GetString(Resource.String.nearToMe_depLoc_Filter_TransportType_bus), StringComparison.OrdinalIgnoreCase))
                         mode = TransitModesSimple.bus;
 
-                    if (transportType.Equals(Android.App.Application.Context.Resources.GetString(Resource.String.tram), StringComparison.OrdinalIgnoreCase))
+                    if (transportType.Equals(Android.App.Application.Context.Resources.GetString(Resource.String.nearToMe_depLoc_Filter_TransportType_tram), StringComparison.OrdinalIgnoreCase))
                         mode = TransitModesSimple.tram;
 
-                    if (transportType.Equals(Android.App.Application.Context.Resources.GetString(Resource.String.subway), StringComparison.OrdinalIgnoreCase))
+                    if (transportType.Equals(Android.App.Application.Context.Resources.GetString(Resource.String.nearToMe_depLoc_Filter_TransportType_subway), StringComparison.OrdinalIgnoreCase))
                         mode = TransitModesSimple.subway;
 
-                    if (transportType.Equals(Android.App.Application.Context.Resources.GetString(Resource.String.train), StringComparison.OrdinalIgnoreCase))
+                    if (transportType.Equals(Android.App.Application.Context.Resources.GetString(Resource.String.nearToMe_depLoc_Filter_TransportType_train), StringComparison.OrdinalIgnoreCase))
                         mode = TransitModesSimple.train;
 
                     if (mode != TransitModesSimple.other)

@@ -104,22 +104,22 @@ namespace myDepartures.Fragments
 
                     // The chip text becomes the localised transport name, not the raw mode. A mode
                     // that matches none of the branches keeps empty text.
-                    if (e.Equals(TransitModesSimple.bus.ToString(), System.StringComparison.OrdinalIgnoreCase))
+                    if (e.Equals(Context.Resources.GetString(Resource.String.bus), System.StringComparison.OrdinalIgnoreCase))
                     {
                         filterItem.SetChipIconResource(Resource.Drawable.baseline_directions_bus_black_18);
                         filterItem.Text = Context.Resources.GetString(Resource.String.nearToMe_depLoc_Filter_TransportType_bus);
                     }
-                    else if (e.Equals(TransitModesSimple.tram.ToString(), System.StringComparison.OrdinalIgnoreCase))
+                    else if (e.Equals(Context.Resources.GetString(Resource.String.tram), System.StringComparison.OrdinalIgnoreCase))
                     {
                         filterItem.SetChipIconResource(Resource.Drawable.baseline_tram_black_18);
                         filterItem.Text = Context.Resources.GetString(Resource.String.nearToMe_depLoc_Filter_TransportType_tram);
                     }
-                    else if (e.Equals(TransitModesSimple.subway.ToString(), System.StringComparison.OrdinalIgnoreCase))
+                    else if (e.Equals(Context.Resources.GetString(Resource.String.subway), System.StringComparison.OrdinalIgnoreCase))
                     {
                         filterItem.SetChipIconResource(Resource.Drawable.baseline_subway_black_18);
                         filterItem.Text = Context.Resources.GetString(Resource.String.nearToMe_depLoc_Filter_TransportType_subway);
                     }
-                    else if (e.Equals(TransitModesSimple.train.ToString(), System.StringComparison.OrdinalIgnoreCase))
+                    else if (e.Equals(Context.Resources.GetString(Resource.String.train), System.StringComparison.OrdinalIgnoreCase))
                     {
                         filterItem.SetChipIconResource(Resource.Drawable.baseline_train_black_18);
                         filterItem.Text = Context.Resources.GetString(Resource.String.nearToMe_depLoc_Filter_TransportType_train);
