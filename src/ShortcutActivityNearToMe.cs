@@ -60,6 +60,8 @@ namespace myDepartures
         {
             base.OnResume();
 
+            NearToMeVM.UserErrorMessage += NearToMeVM_UserErrorMessage;
+
             // Runs the check when ad-free is not known to be bought, or when it is bought but a
             // banner from earlier still exists and must be removed.
             if (NearToMeVM.Premium_noAds != PurchaseState.Purchased || NearToMeVM.Premium_noAds == PurchaseState.Purchased && adView != null)
@@ -84,6 +86,18 @@ namespace myDepartures
                     ad_view_container.RemoveAllViews();
                 }
             }
+        }
+
+        protected override void OnPause()
+        {
+            base.OnPause();
+
+            NearToMeVM.UserErrorMessage -= NearToMeVM_UserErrorMessage;
+        }
+
+        private void NearToMeVM_UserErrorMessage(Exception ex)
+        {
+            Google.Android.Material.Snackbar.Snackbar.Make(ad_view_container, ex.Message, 0).Show();
         }
 
         public override bool OnSupportNavigateUp()

@@ -1,6 +1,5 @@
 using Android.Phone;
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -120,39 +119,30 @@ namespace myDepartures.Tests
         [Fact]
         public void NotFoundTryAgainAndCheckedMistakes()
         {
-            var errors = new StringWriter();
-            var before = Console.Error;
-            Console.SetError(TextWriter.Synchronized(errors));
-            try
+            using (var phone = Near("en-GB", "45.0 10.0"))
             {
-                using (var phone = Near("en-GB", "45.0 10.0"))
-                {
-                    Assert.Contains("#neartome_depLoc_tryagain_btn \"Try again\"", phone.Screen());
-                    phone.Do("location 51.5308 -0.1238");
-                    phone.Tap("neartome_depLoc_tryagain_btn");
-                    phone.Wait();
-                    Assert.Contains("\"King's Cross St. Pancras\"", phone.Screen());
-                    phone.Do("network off");
-                    phone.Do("back");
-                    phone.Do("shortcut nearToMe");
-                    phone.Wait();
-                    Assert.Contains("#locationPin", phone.Screen());
-                    Assert.Contains("AppCenter error: System.Exception: " + phone.AppString("networkNotAvailable"), errors.ToString());
-                }
-                using var denied = lab.Start("en-GB");
-                denied.Launch();
-                denied.Do("location 51.5308 -0.1238");
-                denied.Do("shortcut nearToMe");
-                denied.Do("button positive");
-                errors.GetStringBuilder().Clear();
-                denied.Do("button negative");
-                Assert.Contains("message \"To find the departures near you", denied.Screen());
-                Assert.Contains("AppCenter error: System.Exception: Unknown user location!", errors.ToString());
+                Assert.Contains("#neartome_depLoc_tryagain_btn \"Try again\"", phone.Screen());
+                phone.Do("location 51.5308 -0.1238");
+                phone.Tap("neartome_depLoc_tryagain_btn");
+                phone.Wait();
+                Assert.Contains("\"King's Cross St. Pancras\"", phone.Screen());
+                phone.Do("network off");
+                phone.Do("back");
+                phone.Do("shortcut nearToMe");
+                phone.Wait();
+                var screen = phone.Screen();
+                Assert.Contains("#locationPin", screen);
+                Assert.Contains("snackbar \"" + phone.AppString("networkNotAvailable") + "\"", screen);
             }
-            finally
-            {
-                Console.SetError(before);
-            }
+            using var denied = lab.Start("en-GB");
+            denied.Launch();
+            denied.Do("location 51.5308 -0.1238");
+            denied.Do("shortcut nearToMe");
+            denied.Do("button positive");
+            denied.Do("button negative");
+            var deniedScreen = denied.Screen();
+            Assert.Contains("message \"To find the departures near you", deniedScreen);
+            Assert.Contains("snackbar \"Unknown user location!\"", deniedScreen);
         }
     }
 }
