@@ -29,6 +29,7 @@ public sealed partial class Phone
         {
             StartProcess();
         }
+        ReturnFromHome();
         var launcher = Package.Assembly.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)
             ?? throw new PhoneException("the app has no MainLauncher activity");
         if (shortcut == null)
@@ -82,7 +83,11 @@ public sealed partial class Phone
         {
             throw new InvalidOperationException("Unable to find explicit activity class {" + intent.Component.PackageName + "/" + intent.Component.ClassName + "}; have you declared this activity?");
         }
-        Ui.Post(() => Launch(type, intent));
+        Ui.Post(() =>
+        {
+            ReturnFromHome();
+            Launch(type, intent);
+        });
     }
 
     void Launch(Type type, Intent intent)
@@ -170,6 +175,7 @@ public sealed partial class Phone
         activity.PhoneState = 0;
         DispatchState(activity);
         activity.OnDestroy();
+        ActivityEnded(activity);
         Dialogs.RemoveAll(d => d is Dialog dialog && dialog.Context == activity);
     }
 

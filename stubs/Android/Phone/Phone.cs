@@ -92,6 +92,7 @@ public sealed partial class Phone : IDisposable
         }
         Xamarin.Essentials.Geolocation.LocationProvider = (request, token) =>
             Task.FromResult(phone.position is var (lat, lng) ? new Xamarin.Essentials.Location(lat, lng) : null);
+        ClearHomeScreen();
         Current = phone;
         return phone;
     }
@@ -225,8 +226,8 @@ public sealed partial class Phone : IDisposable
         }),
         ["launch"] = (0, "", (w, l) => LaunchApp(null)),
         ["shortcut"] = (1, "ID", (w, l) => LaunchApp(w[1])),
-        ["widget"] = (0, "", (w, l) => throw new PhoneException("home-screen widgets are not on this phone yet (their own issue)")),
-        ["widgets"] = (0, "", (w, l) => throw new PhoneException("home-screen widgets are not on this phone yet (their own issue)")),
+        ["widget"] = (2, "add PROVIDER | tap WIDGETID ID [N] | remove WIDGETID", (w, l) => WidgetCommand(w)),
+        ["widgets"] = (0, "", (w, l) => ShowWidgets()),
         ["wait"] = (0, "", (w, l) => WaitIdle()),
         ["sleep"] = (1, "SECONDS", (w, l) => Pump(TimeSpan.FromSeconds(Coordinate(w[1])))),
         ["restart"] = (0, "", (w, l) =>
@@ -267,6 +268,7 @@ public sealed partial class Phone : IDisposable
         Plugin.InAppBilling.CrossInAppBilling.Current = new Plugin.InAppBilling.InAppBillingImplementation();
         ConsentLibrary.ConsentForm.CloseForProcessEnd();
         Activities.Clear();
+        backgroundTask.Clear();
         Dialogs.Clear();
         OpenPopup = null;
         lock (shown)

@@ -164,7 +164,7 @@ public sealed partial class Phone
         {
             PrintMenu(text, nav.Menu, depth);
         }
-        if (view is RecyclerView || view is GridView)
+        if (view is RecyclerView || view is GridView || view is ListView)
         {
             var group = (ViewGroup)view;
             for (var i = 0; i < group.ChildCount; i++)
