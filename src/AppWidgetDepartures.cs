@@ -141,7 +141,7 @@ namespace myDepartures
                 }
             }
 
-            if (intent.Action.Equals("com.example.mydepartures.WIDGET_ITEM_CLICK"))
+            if (intent.Action.Equals("com.tom.mydepartures.WIDGET_ITEM_CLICK"))
             {
                 string id = intent.GetStringExtra("ID");
 
@@ -260,6 +260,7 @@ namespace myDepartures
                                 }
 
                                 DataStoreHelper.SaveConfig(myConfig);
+                                DataStoreHelper.SaveValue("ForceReloadConfigFile", true);
 
                                 remoteViews.SetTextViewText(Resource.Id.timeTXT, Application.Context.Resources.GetString(Resource.String.updates) + ": " + data?.UpdateTime.ToShortTimeString());
 

@@ -221,6 +221,7 @@ namespace myDepartures
 
                                     item.UpdateTime = DateTime.Now;
                                     DataStoreHelper.SaveConfig(myConfig);
+                                    DataStoreHelper.SaveValue("ForceReloadConfigFile", true);
 
                                     remoteViews.SetTextViewText(Resource.Id.tv_stand, Application.Context.Resources.GetString(Resource.String.StandCaption) + ": " + data?.UpdateTime.ToShortTimeString());
                                     appWidgetManager.PartiallyUpdateAppWidget(appWidgetId, remoteViews);

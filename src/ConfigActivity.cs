@@ -44,7 +44,7 @@ namespace myDepartures
 
             AppWidgetManager gm = AppWidgetManager.GetInstance(Android.App.Application.Context);
             AppWidgetProviderInfo appWidgetInfo = gm.GetAppWidgetInfo(appWidgetId);
-            if (appWidgetInfo.Provider.ClassName == "com.tom.mydepartures.AppWidgetDepartures")
+            if (appWidgetInfo.Provider.ClassName == "com.example.mydepartures.AppWidgetDepartures")
                 args.PutInt("type", 1);
 
             if (appWidgetInfo.Provider.ClassName == "com.tom.mydepartures.AppWidgetRoutes")
