@@ -1,0 +1,141 @@
+using Android.Phone;
+using myDepartures.Model;
+using Newtonsoft.Json;
+using System;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using System.Threading;
+using Xunit;
+
+namespace myDepartures.Tests
+{
+    // Issue 9: the home-screen widgets (jobs 22 and 23) through the phone's home screen.
+    [Collection(PhoneCollection.Name)]
+    public class WidgetTests
+    {
+        private readonly PhoneLab lab;
+
+        public WidgetTests(PhoneLab lab)
+        {
+            this.lab = lab;
+        }
+
+        // Past the intro, a widget of the provider placed with the N-th board of the configure list.
+        private Phone PhoneWithWidget(string provider, int board)
+        {
+            var phone = lab.Start("en-GB");
+            phone.Launch();
+            phone.Tap("btn_skip");
+            Assert.Contains("widget 1 ", phone.Do("widget add " + provider));
+            Assert.StartsWith("[ConfigActivity]", phone.Screen());
+            phone.Tap("widgetsList", board);
+            phone.Tap("add_btn");
+            return phone;
+        }
+
+        // The refresh's fetch runs in a task the job does not wait for: the widget is read until
+        // its list has rows.
+        private static string Refreshed(Phone phone, string button)
+        {
+            phone.Do("widget tap 1 " + button);
+            phone.Wait();
+            for (var i = 0; i < 50; i++)
+            {
+                var widgets = phone.Do("widgets");
+                if (widgets.Contains("[1] LinearLayout #Holder"))
+                {
+                    return widgets;
+                }
+                Thread.Sleep(100);
+            }
+            throw new Xunit.Sdk.XunitException("the widget shows no rows after its refresh");
+        }
+
+        private static ObservableCollection<WidgetBaseData> Boards(Phone phone)
+        {
+            using var stored = JsonDocument.Parse(File.ReadAllText(Path.Combine(phone.DataDir, "shared_prefs", "com.tom.mydepartures_preferences.json")));
+            return JsonConvert.DeserializeObject<ObservableCollection<WidgetBaseData>>(stored.RootElement.GetProperty("UserData")[1].GetString(), new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.All });
+        }
+
+        // Job 22: the departures widget shows its board in the stored colours, its refresh fetches
+        // departures, a row opens the board's detail page, removing it unlinks the board.
+        [Fact]
+        public void DeparturesWidgetShowsRefreshesOpensAndUnlinks()
+        {
+            using var phone = PhoneWithWidget("AppWidgetDepartures", 1);
+            var widgets = phone.Do("widgets");
+            Assert.Contains("widget 1 \"Departures\"", widgets);
+            Assert.Contains("ImageView #imageView2 (widget_title_background) tint #FFF44336", widgets);
+            Assert.Contains("TextView #nameTXT \"Oxford Circus\"", widgets);
+            Assert.Equal(1, Boards(phone).First(x => x.Name == "Oxford Circus").WidgetID);
+
+            widgets = Refreshed(phone, "btnUpdate");
+            Assert.Contains("TextView #shortName \"Victoria\" color #FFFFFFFF", widgets);
+            Assert.Contains("TextView #textViewHeadsign \"Westminster\" color #FF202020", widgets);
+            Assert.DoesNotContain("Updated: 00:00", widgets);
+
+            phone.Do("widget tap 1 Holder 1");
+            Assert.Contains("Toolbar #toolbar \"Oxford Circus\" [←]", phone.Screen());
+
+            Assert.Contains("widget 1 removed", phone.Do("widget remove 1"));
+            Assert.All(Boards(phone), x => Assert.Equal(0, x.WidgetID));
+        }
+    
+        // Job 23: the routes widget shows its route board, its refresh fetches trips with their
+        // lines and stops, a row opens the route's detail page.
+        [Fact]
+        public void RoutesWidgetShowsRefreshesAndOpens()
+        {
+            using var phone = PhoneWithWidget("AppWidgetRoutes", 2);
+            var widgets = phone.Do("widgets");
+            Assert.Contains("widget 1 \"Routes\"", widgets);
+            Assert.Contains("TextView #tv_title \"British Library - Big Ben\"", widgets);
+
+            widgets = Refreshed(phone, "iv_refresh");
+            Assert.Contains("TextView #shortName1 \"Victoria\" color #FFFFFFFF", widgets);
+            Assert.Contains("TextView #shortName2 \"12\"", widgets);
+            Assert.Contains("TextView #stationDestName \"King's Cross St. Pancras - Oxford Circus - Westminster\" color #FF202020", widgets);
+
+            phone.Do("widget tap 1 Holder 1");
+            var screen = phone.Screen();
+            Assert.Contains("Toolbar #toolbar \"King's Cross St. Pancras - Westminster\" [←]", screen);
+            Assert.Contains("TextView #routes_card_duration", screen);
+        }
+
+        // The receiver sees what its refresh stored: a second tap within 10 seconds fetches
+        // nothing, and removing the widget keeps the fetched trips.
+        [Fact]
+        public void RefreshIsKeptAndNotRepeatedWithinTenSeconds()
+        {
+            using var phone = PhoneWithWidget("AppWidgetRoutes", 2);
+            Refreshed(phone, "iv_refresh");
+            var first = Boards(phone).OfType<WidgetRouteData>().Single();
+            phone.Do("widget tap 1 iv_refresh");
+            phone.Wait();
+            phone.Do("sleep 1");
+            phone.Do("widget remove 1");
+            var board = Boards(phone).OfType<WidgetRouteData>().Single();
+            Assert.Equal(first.UpdateTime, board.UpdateTime);
+            Assert.NotEmpty(board.Routes);
+            Assert.Equal(0, board.WidgetID);
+        }
+
+        // Job 22 [22]: what the app changes reaches the widgets when it pauses.
+        [Fact]
+        public void AppChangesReachTheWidgetWhenTheAppPauses()
+        {
+            using var phone = PhoneWithWidget("AppWidgetDepartures", 1);
+            phone.Launch();
+            phone.Do("drawer");
+            phone.Do("menu nav_Customization");
+            if (phone.Screen().Contains("dialog:"))
+            {
+                phone.Do("button negative");
+            }
+            phone.Do("pick WidgetTitleOpacity 100");
+            Assert.Contains("ImageView #imageView2 (widget_title_background) tint #FFF44336 alpha 100", phone.Do("widgets"));
+        }
+    }
+}
