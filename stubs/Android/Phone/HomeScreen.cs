@@ -2,9 +2,11 @@
 // widgets placed from the app's providers through their configure activity, the RemoteViews the
 // app sends applied to the provider's layout, collection rows made by the app's
 // RemoteViewsService factory, taps sent as the pending intents say, and JobIntentService work run
-// on a background thread. Also a plain stand-in of Android.Widget.ListView for widget layouts.
+// on a background thread; the placed widgets kept in the phone's data folder. Also a plain
+// stand-in of Android.Widget.ListView for widget layouts.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
@@ -34,12 +36,29 @@ namespace Android.Phone
 
         static AppWidgetManager Manager => AppWidgetManager.GetInstance(null);
 
-        static void ClearHomeScreen()
+        // The placed widgets are kept on the phone's storage (their views come from the app).
+        void LoadHomeScreen()
         {
+            var file = Path.Combine(DataDir, "home_screen.txt");
+            var lines = File.Exists(file) ? File.ReadAllLines(file) : new[] { "0" };
+            lastWidgetId = int.Parse(lines[0]);
             lock (Manager.Widgets)
             {
                 Manager.Widgets.Clear();
                 Manager.Views.Clear();
+                foreach (var widget in lines.Skip(1).Select(x => x.Split(' ')))
+                {
+                    Manager.Widgets[int.Parse(widget[0])] = new AppWidgetProviderInfo { Provider = new ComponentName(widget[1], widget[2]) };
+                }
+            }
+        }
+
+        void SaveHomeScreen()
+        {
+            lock (Manager.Widgets)
+            {
+                var placed = Manager.Widgets.Where(x => !configuring.ContainsValue(x.Key)).Select(x => x.Key + " " + x.Value.Provider.PackageName + " " + x.Value.Provider.ClassName);
+                File.WriteAllLines(Path.Combine(DataDir, "home_screen.txt"), placed.Prepend(lastWidgetId.ToString()));
             }
         }
 
@@ -118,10 +137,18 @@ namespace Android.Phone
             Ui.Post(() => Launch(activity, intent));
         }
 
-        // A configure activity that ends without RESULT_OK: the launcher deletes the widget.
+        // A configure activity ended: the widget is placed, or deleted without RESULT_OK.
         void ActivityEnded(Activity activity)
         {
-            if (activity.Intent != null && configuring.Remove(activity.Intent, out var id) && activity.ResultCode != Result.Ok)
+            if (activity.Intent == null || !configuring.Remove(activity.Intent, out var id))
+            {
+                return;
+            }
+            if (activity.ResultCode == Result.Ok)
+            {
+                SaveHomeScreen();
+            }
+            else
             {
                 DeleteWidget(id);
             }
@@ -138,6 +165,7 @@ namespace Android.Phone
                 Manager.Widgets.Remove(id);
                 Manager.Views.Remove(id);
             }
+            SaveHomeScreen();
             SendBroadcast(new Intent(AppWidgetManager.ActionAppwidgetDeleted) { Component = provider }.PutExtra(AppWidgetManager.ExtraAppwidgetId, id));
         }
 

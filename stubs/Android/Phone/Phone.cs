@@ -92,7 +92,7 @@ public sealed partial class Phone : IDisposable
         }
         Xamarin.Essentials.Geolocation.LocationProvider = (request, token) =>
             Task.FromResult(phone.position is var (lat, lng) ? new Xamarin.Essentials.Location(lat, lng) : null);
-        ClearHomeScreen();
+        phone.LoadHomeScreen();
         Current = phone;
         return phone;
     }
