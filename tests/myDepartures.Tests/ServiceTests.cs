@@ -48,7 +48,7 @@ namespace myDepartures.Tests
             var byIds = await OnPhone(token => new HereApi().GetNextDepartures("cz-prague-mustek", token, Soon));
             var board = Assert.Single(byIds.boards);
             Assert.Equal("Můstek", board.Place.Name);
-            Assert.All(board.Departures, x => Assert.True(x.Time > DateTime.Now.AddMinutes(-1)));
+            Assert.All(board.Departures, x => Assert.True(x.Time.AddSeconds(x.Delay) > DateTime.Now.AddSeconds(-10)));
             Assert.Equal(board.Departures.Select(x => x.Time).OrderBy(x => x), board.Departures.Select(x => x.Time));
 
             var near = await OnPhone(token => new HereApi().GetNextDepartures(50.0841, 14.4237, 300, token, Soon));
