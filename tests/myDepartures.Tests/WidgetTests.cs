@@ -6,7 +6,6 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
-using System.Threading;
 using Xunit;
 
 namespace myDepartures.Tests
@@ -35,22 +34,11 @@ namespace myDepartures.Tests
             return phone;
         }
 
-        // The refresh's fetch runs in a task the job does not wait for: the widget is read until
-        // its list has rows.
         private static string Refreshed(Phone phone, string button)
         {
             phone.Do("widget tap 1 " + button);
             phone.Wait();
-            for (var i = 0; i < 50; i++)
-            {
-                var widgets = phone.Do("widgets");
-                if (widgets.Contains("[1] LinearLayout #Holder"))
-                {
-                    return widgets;
-                }
-                Thread.Sleep(100);
-            }
-            throw new Xunit.Sdk.XunitException("the widget shows no rows after its refresh");
+            return phone.Do("widgets");
         }
 
         private static ObservableCollection<WidgetBaseData> Boards(Phone phone)
@@ -114,7 +102,6 @@ namespace myDepartures.Tests
             var first = Boards(phone).OfType<WidgetRouteData>().Single();
             phone.Do("widget tap 1 iv_refresh");
             phone.Wait();
-            phone.Do("sleep 1");
             phone.Do("widget remove 1");
             var board = Boards(phone).OfType<WidgetRouteData>().Single();
             Assert.Equal(first.UpdateTime, board.UpdateTime);

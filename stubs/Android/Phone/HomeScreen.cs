@@ -355,6 +355,7 @@ namespace Android.Phone
                 }
                 finally
                 {
+                    Background.Touch();
                     ui.OperationCompleted();
                 }
             }) { IsBackground = true }.Start();

@@ -93,6 +93,7 @@ public sealed partial class Phone : IDisposable
         Xamarin.Essentials.Geolocation.LocationProvider = (request, token) =>
             Task.FromResult(phone.position is var (lat, lng) ? new Xamarin.Essentials.Location(lat, lng) : null);
         phone.LoadHomeScreen();
+        Background.Touch();
         Current = phone;
         return phone;
     }
@@ -334,7 +335,7 @@ public sealed partial class Phone : IDisposable
         while (Ui != null)
         {
             Settle();
-            if (Ui == null || (!Ui.HasQueued && Ui.Operations == 0))
+            if (Ui == null || (!Ui.HasQueued && Ui.Operations == 0 && Background.Idle))
             {
                 return;
             }
