@@ -75,7 +75,8 @@ namespace myDepartures
                     {
                         adView.Resume();
                     }
-                    else if (gdprHelper_ConsentSDK.UserConsentStatus == 2)
+                    else if (gdprHelper_ConsentSDK.UserConsentStatus != Model.ConsentStatus.Unknown &&
+                             gdprHelper_ConsentSDK.UserConsentStatus != Model.ConsentStatus.RequestLocationInEeaOrUnknown)
                     {
                         LoadBanner();
                     }

@@ -127,7 +127,7 @@ namespace myDepartures.Tests
         }
 
         // Ad-free is stored as the status that offers the purchase, and the form comes back at the
-        // next start; non-personalised is stored and gets the banner.
+        // next start; non-personalised is stored and gets the banner, on the near-to-me screen too.
         [Fact]
         public void AdFreeLeadsToThePurchaseOfferAndIsAskedAgain()
         {
@@ -142,6 +142,9 @@ namespace myDepartures.Tests
             phone.Wait();
             Assert.Contains("AdView (ad banner)", phone.Screen());
             Assert.Equal(1, Pref(phone, "UserConsentStatus")[1].GetInt32());
+            phone.Do("shortcut nearToMe");
+            phone.Wait();
+            Assert.Contains("AdView (ad banner)", phone.Screen());
         }
 
         // When the consent service cannot be reached nothing is decided: no form, no banner, until
