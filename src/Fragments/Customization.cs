@@ -252,12 +252,18 @@ namespace myDepartures.Fragments
 
         private void Button_Click(object sender, System.EventArgs e)
         {
-            // Only the title colour is handed to the picker as its start colour; the other buttons
-            // open it at 0.
+            // Each button hands its current colour to the picker as the start colour, which Cancel
+            // returns unchanged.
             int initialColor = 0;
 
             if ((sender as View).Id == Resource.Id.primaryColor)
                 initialColor = WidgetTitleColorCurrent.ToArgb();
+            if ((sender as View).Id == Resource.Id.backgroundColor)
+                initialColor = WidgetBackgroundColorCurrent.ToArgb();
+            if ((sender as View).Id == Resource.Id.foregroundColor)
+                initialColor = WidgetForegroundColorCurrent.ToArgb();
+            if ((sender as View).Id == Resource.Id.identifierColor)
+                initialColor = WidgetLineIdentifierColorCurrent.ToArgb();
 
             var fragment = new Dialog_ColorPicker();
             fragment.CurrentColor = initialColor;

@@ -238,7 +238,8 @@ namespace myDepartures.Tests
             Assert.Contains("#identifier1 (line_identifier_background) tint #FF03DAC5", phone.Screen());
         }
 
-        // A bad hex gives its message and leaves the colour as it was.
+        // A bad hex gives its message and leaves the colour as it was; so does Cancel, on every
+        // colour button.
         [Fact]
         public void BadHexGivesItsMessageAndKeepsTheColour()
         {
@@ -256,6 +257,10 @@ namespace myDepartures.Tests
             phone.Do("button positive");
             Assert.Contains("#titleBackground (widget_title_background) tint #FFF44336", phone.Screen());
             Assert.Equal(before, Pref(phone, "WidgetTitleBackgroundColor")[1].GetInt32());
+            var background = Pref(phone, "WidgetBackgroundColor")[1].GetInt32();
+            phone.Tap("backgroundColor");
+            phone.Do("button negative");
+            Assert.Equal(background, Pref(phone, "WidgetBackgroundColor")[1].GetInt32());
         }
     }
 }
