@@ -1,10 +1,9 @@
-using Android.Phone;
 using Plugin.InAppBilling;
 using Plugin.InAppBilling.Abstractions;
-using System.IO;
-using System.Text.Json;
 using System.Xml.Linq;
 using Xunit;
+
+using static myDepartures.Tests.PhoneLab;
 
 namespace myDepartures.Tests
 {
@@ -19,30 +18,6 @@ namespace myDepartures.Tests
             this.lab = lab;
         }
 
-        private Phone MainPage(string locale)
-        {
-            var phone = lab.Start(locale);
-            phone.Launch();
-            phone.Tap("btn_skip");
-            phone.Wait();
-            return phone;
-        }
-
-        private static string Drawer(Phone phone, string item)
-        {
-            phone.Do("drawer");
-            var text = phone.Do("menu " + item);
-            phone.Wait();
-            return text;
-        }
-
-        // A stored preference as [type, value].
-        private static JsonElement Pref(Phone phone, string key)
-        {
-            using var stored = JsonDocument.Parse(File.ReadAllText(Path.Combine(phone.DataDir, "shared_prefs", "com.tom.mydepartures_preferences.json")));
-            return stored.RootElement.GetProperty(key).Clone();
-        }
-
         private static string VersionName()
         {
             using var stream = typeof(MainApp).Assembly.GetManifestResourceStream("Properties/AndroidManifest.xml");
@@ -53,7 +28,7 @@ namespace myDepartures.Tests
         [Fact]
         public void AboutShowsTheVersionAndItsButtonClosesIt()
         {
-            using var phone = MainPage("en-GB");
+            using var phone = lab.MainPage("en-GB");
             Drawer(phone, "nav_about");
             Assert.Contains("TextView #txtAppVersion \"Version: " + VersionName() + "\"", phone.Screen());
             phone.Tap("btnBack");
@@ -64,7 +39,7 @@ namespace myDepartures.Tests
         [Fact]
         public void FeedbackSendsAMailWithTheVersionInTheSubject()
         {
-            using var phone = MainPage("en-GB");
+            using var phone = lab.MainPage("en-GB");
             var text = Drawer(phone, "nav_feedback");
             Assert.Contains("intent action=android.intent.action.SEND", text);
             Assert.Contains("android.intent.extra.EMAIL=[feedback@mail.example]", text);
@@ -75,7 +50,7 @@ namespace myDepartures.Tests
         [Fact]
         public void IntroAgainShowsTheSlidesThenTheMainPage()
         {
-            using var phone = MainPage("en-GB");
+            using var phone = lab.MainPage("en-GB");
             Drawer(phone, "nav_FirstLaunch");
             Assert.StartsWith("[FirstLaunch]", phone.Screen());
             phone.Tap("btn_skip");
@@ -88,7 +63,7 @@ namespace myDepartures.Tests
         [Fact]
         public void RemoveAdsFailsUnpaidAndAnOwnedPurchaseRemovesTheBanner()
         {
-            using var phone = MainPage("en-GB");
+            using var phone = lab.MainPage("en-GB");
             Assert.Equal(1, Pref(phone, "UserConsentStatus")[1].GetInt32());
             Drawer(phone, "nav_buyPremium");
             var screen = phone.Screen();
@@ -111,7 +86,7 @@ namespace myDepartures.Tests
         [Fact]
         public void ConsentFormComesFirstInTheEeaThenTheBanner()
         {
-            using var phone = MainPage("cs-CZ");
+            using var phone = lab.MainPage("cs-CZ");
             var screen = phone.Screen();
             Assert.Contains("dialog: consent form", screen);
             Assert.DoesNotContain("AdView", screen);
@@ -131,7 +106,7 @@ namespace myDepartures.Tests
         [Fact]
         public void AdFreeLeadsToThePurchaseOfferAndIsAskedAgain()
         {
-            using var phone = MainPage("de-DE");
+            using var phone = lab.MainPage("de-DE");
             phone.Do("button neutral");
             phone.Wait();
             Assert.Contains("toast \"" + phone.AppString("inAppBilling_PurchaseError"), phone.Screen());
@@ -155,7 +130,7 @@ namespace myDepartures.Tests
             ConsentLibrary.ConsentInformation.UpdateError = "consent service unreachable";
             try
             {
-                using var phone = MainPage("fr-FR");
+                using var phone = lab.MainPage("fr-FR");
                 var screen = phone.Screen();
                 Assert.DoesNotContain("consent form", screen);
                 Assert.DoesNotContain("AdView", screen);
@@ -174,7 +149,7 @@ namespace myDepartures.Tests
         [Fact]
         public void SettingsApplyTheThemeStoreTheRadiusAndOpenTheConsentForm()
         {
-            using var phone = MainPage("es-ES");
+            using var phone = lab.MainPage("es-ES");
             phone.Do("button positive");
             Drawer(phone, "nav_settings");
             phone.Do("pick AppThemeStr 1");
@@ -198,7 +173,7 @@ namespace myDepartures.Tests
             sdk.SetValue(null, Android.OS.BuildVersionCodes.P);
             try
             {
-                using var phone = MainPage("en-GB");
+                using var phone = lab.MainPage("en-GB");
                 Assert.StartsWith("[MainActivity] theme: light", phone.Screen());
                 Assert.Equal("0", Pref(phone, "AppThemeStr")[1].GetString());
                 Drawer(phone, "nav_settings");
@@ -215,7 +190,7 @@ namespace myDepartures.Tests
         [Fact]
         public void WidgetLookTakesPaletteHexOpacityAndIdentifierColour()
         {
-            using var phone = MainPage("en-GB");
+            using var phone = lab.MainPage("en-GB");
             Drawer(phone, "nav_Customization");
             phone.Do("button negative");
             phone.Tap("primaryColor");
@@ -243,7 +218,7 @@ namespace myDepartures.Tests
         [Fact]
         public void BadHexGivesItsMessageAndKeepsTheColour()
         {
-            using var phone = MainPage("en-GB");
+            using var phone = lab.MainPage("en-GB");
             Drawer(phone, "nav_Customization");
             phone.Do("button negative");
             var before = Pref(phone, "WidgetTitleBackgroundColor")[1].GetInt32();

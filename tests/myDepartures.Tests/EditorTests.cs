@@ -1,4 +1,3 @@
-using Android.Phone;
 using MvvmHelpers.Commands;
 using myDepartures.Model;
 using myDepartures.Model_GoogleAPI;
@@ -27,21 +26,6 @@ namespace myDepartures.Tests
             this.lab = lab;
         }
 
-        private Phone MainPage()
-        {
-            var phone = lab.Start("en-GB");
-            phone.Launch();
-            phone.Tap("btn_skip");
-            return phone;
-        }
-
-        private static void Open(Phone phone, string item)
-        {
-            phone.Do("drawer");
-            phone.Do("menu " + item);
-            phone.Wait();
-        }
-
         // The part of the screen from the line holding text on.
         private static string From(string screen, string text) => screen.Substring(screen.IndexOf(text, StringComparison.Ordinal));
 
@@ -50,8 +34,8 @@ namespace myDepartures.Tests
         [Fact]
         public void NewDeparturesBoardIsSavedWithItsFirstDepartures()
         {
-            using var phone = MainPage();
-            Open(phone, "nav_AddDepartures");
+            using var phone = lab.MainPage();
+            PhoneLab.Drawer(phone, "nav_AddDepartures");
             phone.Type("departure_txtBox", "Trafalgar Square");
             phone.Tap("search_btn");
             phone.Wait();
@@ -69,8 +53,8 @@ namespace myDepartures.Tests
         [Fact]
         public void DeparturesEditorMistakesAndHelp()
         {
-            using var phone = MainPage();
-            Open(phone, "nav_AddDepartures");
+            using var phone = lab.MainPage();
+            PhoneLab.Drawer(phone, "nav_AddDepartures");
             Assert.Contains("RelativeLayout #helpLayout", phone.Screen());
             phone.Tap("help_btn");
             Assert.Contains("pick the place on a map", phone.Screen());
@@ -89,7 +73,7 @@ namespace myDepartures.Tests
             Assert.Contains("MaterialButton #search_btn \"Search\" disabled", phone.Screen());
 
             phone.Do("back");
-            Open(phone, "nav_AddDepartures");
+            PhoneLab.Drawer(phone, "nav_AddDepartures");
             Assert.DoesNotContain("#helpLayout", phone.Screen());
         }
 
@@ -98,9 +82,9 @@ namespace myDepartures.Tests
         [Fact]
         public void MapPickPutsThePointIntoTheField()
         {
-            using var phone = MainPage();
+            using var phone = lab.MainPage();
             phone.Do("location 51.5152 -0.1419");
-            Open(phone, "nav_AddDepartures");
+            PhoneLab.Drawer(phone, "nav_AddDepartures");
             phone.Tap("departure_layout");
             phone.Do("button positive");
             phone.Do("button positive");
@@ -118,8 +102,8 @@ namespace myDepartures.Tests
         [Fact]
         public void NewRouteBoardIsSavedOnlyWithAFoundDestination()
         {
-            using var phone = MainPage();
-            Open(phone, "nav_AddRoute");
+            using var phone = lab.MainPage();
+            PhoneLab.Drawer(phone, "nav_AddRoute");
             phone.Type("departureStop_txtBox", "British Library");
             phone.Type("arrivalStop_txtBox", "Big Ben");
             phone.Tap("search_btn");
@@ -131,7 +115,7 @@ namespace myDepartures.Tests
             phone.Wait();
             Assert.Contains("TextView #routeName \"King's Cross St. Pancras - Westminster\"", phone.Screen());
 
-            Open(phone, "nav_AddRoute");
+            PhoneLab.Drawer(phone, "nav_AddRoute");
             phone.Type("departureStop_txtBox", "British Library");
             phone.Type("arrivalStop_txtBox", "Atlantis");
             phone.Tap("search_btn");
@@ -145,7 +129,7 @@ namespace myDepartures.Tests
         [Fact]
         public void EditingABoardChangesThatBoard()
         {
-            using var phone = MainPage();
+            using var phone = lab.MainPage();
             phone.Do("longtap constraintLayout 1");
             phone.Do("menu actionEdit");
             phone.Wait();
@@ -179,7 +163,7 @@ namespace myDepartures.Tests
         [Fact]
         public async Task PlaceLocationParsesCoordinatesWithoutAPlaceSearch()
         {
-            using var phone = MainPage();
+            using var phone = lab.MainPage();
             var vm = new MainViewModel();
             var events = new List<string>();
             vm.PlaceSearchStarted += (s, e) => events.Add("search");
@@ -203,7 +187,7 @@ namespace myDepartures.Tests
         [Fact]
         public async Task StationsDropTheLinesThatEndThere()
         {
-            using var phone = MainPage();
+            using var phone = lab.MainPage();
             var vm = new MainViewModel();
             var board = new WidgetDeparturesData { SearchStringDeparture = "51.501,-0.1248" };
             vm.TmpWidgetData = board;

@@ -1,4 +1,3 @@
-using Android.Phone;
 using myDepartures.Model;
 using myDepartures.ViewModel;
 using System;
@@ -24,14 +23,6 @@ namespace myDepartures.Tests
             this.lab = lab;
         }
 
-        private Phone MainPage()
-        {
-            var phone = lab.Start("en-GB");
-            phone.Launch();
-            phone.Tap("btn_skip");
-            return phone;
-        }
-
         private static int Count(string screen, string text) => screen.Split(text).Length - 1;
 
         private static string FirstCard(string screen) => screen.Split("[1] CardView")[1].Split("[2] CardView")[0];
@@ -45,7 +36,7 @@ namespace myDepartures.Tests
         [Fact]
         public void RefreshFetchesNewDataAndStampsTheTime()
         {
-            using var phone = MainPage();
+            using var phone = lab.MainPage();
             var since = DateTime.Now.ToShortTimeString();
             Assert.Contains("(drawn under the row: \"UPDATE\"", phone.Do("swipe recyclerView 1 right"));
             Assert.Contains("#updatingLabel \"" + phone.AppString("transit_updating") + "\"", phone.Screen());
@@ -77,7 +68,7 @@ namespace myDepartures.Tests
         [Fact]
         public void DeleteAsksAndOnlyOkRemoves()
         {
-            using var phone = MainPage();
+            using var phone = lab.MainPage();
             Assert.Contains("(drawn under the row: \"DELETE\"", phone.Do("swipe recyclerView 1 left"));
             Assert.Contains("title \"" + phone.AppString("removewidgettitle") + "\"", phone.Screen());
             phone.Do("button negative");
@@ -95,7 +86,7 @@ namespace myDepartures.Tests
         [Fact]
         public void DraggedOrderIsKept()
         {
-            using var phone = MainPage();
+            using var phone = lab.MainPage();
             phone.Do("drag recyclerView 1 2");
             Assert.Contains("#routeName", FirstCard(phone.Screen()));
             phone.Restart();
@@ -106,7 +97,7 @@ namespace myDepartures.Tests
         [Fact]
         public void EditOpensTheBoardsEditorFilledIn()
         {
-            using var phone = MainPage();
+            using var phone = lab.MainPage();
             phone.Do("longtap constraintLayout 1");
             phone.Do("menu actionEdit");
             var screen = phone.Screen();
@@ -127,7 +118,7 @@ namespace myDepartures.Tests
         [Fact]
         public void DetailShowsDeparturesOrTripsWithLegs()
         {
-            using var phone = MainPage();
+            using var phone = lab.MainPage();
             phone.Do("swipe recyclerView 1 right");
             phone.Do("swipe recyclerView 2 right");
             phone.Wait();
@@ -156,7 +147,7 @@ namespace myDepartures.Tests
         [Fact]
         public void BackAndUpReturnAndAskWhenNoLineIsChosen()
         {
-            using var phone = MainPage();
+            using var phone = lab.MainPage();
             phone.Tap("showDetail");
             phone.Do("up");
             Assert.Contains("Toolbar #toolbar \"myDepartures\" [≡]", phone.Screen());
@@ -179,7 +170,7 @@ namespace myDepartures.Tests
         [Fact]
         public void FetchedBoardsAreKeptOverARestart()
         {
-            using var phone = MainPage();
+            using var phone = lab.MainPage();
             phone.Do("swipe recyclerView 1 right");
             phone.Wait();
             var card = FirstCard(phone.Screen());
@@ -193,7 +184,7 @@ namespace myDepartures.Tests
         [Fact]
         public void RefreshIsRefusedOutOfRangeOfflineAndWithinTenSeconds()
         {
-            using var phone = MainPage();
+            using var phone = lab.MainPage();
             var vm = new MainViewModel();
             var messages = new List<string>();
             vm.UserErrorMessage += ex => messages.Add(ex.Message);
@@ -215,7 +206,7 @@ namespace myDepartures.Tests
         [Fact]
         public async Task ARefreshSignsInWhenTheTokenIsMissingOrExpired()
         {
-            using var phone = MainPage();
+            using var phone = lab.MainPage();
             var vm = new MainViewModel();
             var finished = new SemaphoreSlim(0);
             vm.TransitSearchFinished += (s, e) => finished.Release();

@@ -39,6 +39,32 @@ namespace myDepartures.Tests
             return phone;
         }
 
+        // A fresh phone past the intro, on the main page.
+        public Phone MainPage(string locale = "en-GB")
+        {
+            var phone = Start(locale);
+            phone.Launch();
+            phone.Tap("btn_skip");
+            phone.Wait();
+            return phone;
+        }
+
+        // Picks a drawer item and lets the page settle; returns what the pick printed.
+        public static string Drawer(Phone phone, string item)
+        {
+            phone.Do("drawer");
+            var text = phone.Do("menu " + item);
+            phone.Wait();
+            return text;
+        }
+
+        // A stored preference as [type, value].
+        public static JsonElement Pref(Phone phone, string key)
+        {
+            using var stored = JsonDocument.Parse(File.ReadAllText(Path.Combine(phone.DataDir, "shared_prefs", "com.tom.mydepartures_preferences.json")));
+            return stored.RootElement.GetProperty(key).Clone();
+        }
+
         public void Dispose()
         {
             server?.Dispose();
@@ -101,18 +127,14 @@ namespace myDepartures.Tests
         [Fact]
         public void ThemeFromSettingsIsAppliedAtStart()
         {
-            using var phone = lab.Start("en-GB");
-            phone.Launch();
-            phone.Tap("btn_skip");
+            using var phone = lab.MainPage();
             Assert.StartsWith("[MainActivity] theme: system", phone.Screen());
-            phone.Do("drawer");
-            phone.Do("menu nav_settings");
+            PhoneLab.Drawer(phone, "nav_settings");
             Assert.Contains("ListPreference #AppThemeStr", phone.Screen());
             phone.Do("pick AppThemeStr 1");
             phone.Restart();
             Assert.StartsWith("[MainActivity] theme: dark", phone.Screen());
-            phone.Do("drawer");
-            phone.Do("menu nav_settings");
+            PhoneLab.Drawer(phone, "nav_settings");
             phone.Do("pick AppThemeStr 0");
             phone.Restart();
             Assert.StartsWith("[MainActivity] theme: light", phone.Screen());
@@ -130,9 +152,7 @@ namespace myDepartures.Tests
         [InlineData("it-IT", "GB")]
         public void FirstStartShowsTheCountrysExampleBoards(string locale, string country)
         {
-            using var phone = lab.Start(locale);
-            phone.Launch();
-            phone.Tap("btn_skip");
+            using var phone = lab.MainPage(locale);
             var screen = phone.Screen();
             var names = ExampleBoardNames(country);
             Assert.NotEmpty(names);
@@ -141,13 +161,12 @@ namespace myDepartures.Tests
             Assert.Equal(shown.OrderBy(x => x), shown);
             Assert.Equal(names.Count, screen.Split('\n').Count(line => line.TrimStart().StartsWith("[", StringComparison.Ordinal) && line.Contains("CardView #constraintLayout")));
 
-            using var stored = JsonDocument.Parse(File.ReadAllText(Path.Combine(phone.DataDir, "shared_prefs", "com.tom.mydepartures_preferences.json")));
             foreach (var key in new[] { "WidgetTitleBackgroundColor", "WidgetBackgroundColor", "WidgetForegroundColor", "WidgetLineIdentifierColor" })
             {
-                Assert.Equal("int", stored.RootElement.GetProperty(key)[0].GetString());
+                Assert.Equal("int", PhoneLab.Pref(phone, key)[0].GetString());
             }
-            Assert.Equal(255, stored.RootElement.GetProperty("WidgetTitleOpacity")[1].GetInt32());
-            Assert.Equal(255, stored.RootElement.GetProperty("WidgetBackgroundOpacity")[1].GetInt32());
+            Assert.Equal(255, PhoneLab.Pref(phone, "WidgetTitleOpacity")[1].GetInt32());
+            Assert.Equal(255, PhoneLab.Pref(phone, "WidgetBackgroundOpacity")[1].GetInt32());
         }
 
         // The board names of an example asset, read as the app reads it (the first character, a

@@ -1,11 +1,8 @@
 using Android.Phone;
 using myDepartures.Model;
 using Newtonsoft.Json;
-using System;
 using System.Collections.ObjectModel;
-using System.IO;
 using System.Linq;
-using System.Text.Json;
 using Xunit;
 
 namespace myDepartures.Tests
@@ -24,9 +21,7 @@ namespace myDepartures.Tests
         // Past the intro, a widget of the provider placed with the N-th board of the configure list.
         private Phone PhoneWithWidget(string provider, int board)
         {
-            var phone = lab.Start("en-GB");
-            phone.Launch();
-            phone.Tap("btn_skip");
+            var phone = lab.MainPage();
             Assert.Contains("widget 1 ", phone.Do("widget add " + provider));
             Assert.StartsWith("[ConfigActivity]", phone.Screen());
             phone.Tap("widgetsList", board);
@@ -43,8 +38,7 @@ namespace myDepartures.Tests
 
         private static ObservableCollection<WidgetBaseData> Boards(Phone phone)
         {
-            using var stored = JsonDocument.Parse(File.ReadAllText(Path.Combine(phone.DataDir, "shared_prefs", "com.tom.mydepartures_preferences.json")));
-            return JsonConvert.DeserializeObject<ObservableCollection<WidgetBaseData>>(stored.RootElement.GetProperty("UserData")[1].GetString(), new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.All });
+            return JsonConvert.DeserializeObject<ObservableCollection<WidgetBaseData>>(PhoneLab.Pref(phone, "UserData")[1].GetString(), new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.All });
         }
 
         // Job 22: the departures widget shows its board in the stored colours, its refresh fetches
