@@ -144,5 +144,14 @@ namespace myDepartures.Tests
             Assert.Contains("message \"To find the departures near you", deniedScreen);
             Assert.Contains("snackbar \"Unknown user location!\"", deniedScreen);
         }
+
+        // The stop list's distances: a degree of latitude on the app's Earth, in km and in miles.
+        [Fact]
+        public void DistanceOnTheGlobeInKilometresAndMiles()
+        {
+            Assert.Equal(111.23, HaversineFormula.CalculateDistance(false, 50, 14, 51, 14), 2);
+            Assert.Equal(69.10, HaversineFormula.CalculateDistance(true, 50, 14, 51, 14), 2);
+            Assert.Equal(0.19, HaversineFormula.CalculateDistance(false, 52.5186, 13.3878, 52.5202, 13.3868), 2);
+        }
     }
 }
