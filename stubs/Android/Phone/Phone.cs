@@ -239,6 +239,8 @@ public sealed partial class Phone : IDisposable
         ["quit"] = (0, "", (w, l) => EndProcess())
     };
 
+    Microsoft.AppCenter.Crashes.ErrorReport crashed;
+
     // The app's process: a fresh load of the app, its Application object and OnCreate.
     void StartProcess()
     {
@@ -257,6 +259,9 @@ public sealed partial class Phone : IDisposable
         var application = type == null ? new Application()
             : (Application)Inflater.Invoke(() => Activator.CreateInstance(type, IntPtr.Zero, JniHandleOwnership.DoNotTransfer));
         Application.Context = application;
+        // App Center reports the crash of the last run to the next one.
+        Microsoft.AppCenter.Crashes.Crashes.LastSessionCrashReport = crashed;
+        crashed = null;
         application.OnCreate();
     }
 
@@ -311,6 +316,7 @@ public sealed partial class Phone : IDisposable
         output.AppendLine(Package?.Label + " crashed: " + e.GetType().FullName + ": " + e.Message
             + (frame == null ? "" : " (in " + frame.DeclaringType.FullName + "." + frame.Name + ")"));
         Console.Error.WriteLine("FATAL EXCEPTION in the app: " + e);
+        crashed = new Microsoft.AppCenter.Crashes.ErrorReport { Id = Guid.NewGuid().ToString(), StackTrace = e.ToString() };
         DropProcess();
     }
 

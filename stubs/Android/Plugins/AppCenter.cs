@@ -40,7 +40,7 @@ namespace Microsoft.AppCenter.Crashes
     public partial class Crashes
     {
         // The report of a crash in the phone's last run of the app, if there was one.
-        public static ErrorReport LastSessionCrashReport { get; set; }
+        internal static ErrorReport LastSessionCrashReport { get; set; }
 
         public static void TrackError(Exception exception, IDictionary<string, string> properties = null)
         {

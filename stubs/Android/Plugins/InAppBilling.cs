@@ -1,5 +1,5 @@
 // Stand-in for Plugin.InAppBilling and Plugin.InAppBilling.Abstractions (InAppBillingPlugin 2.x), written for the myDepartures app on the stand-in phone; not the real library.
-// The phone's store: nothing is owned and a purchase fails, unless a test sets OwnedPurchases or PurchaseHandler.
+// The phone's store: nothing is owned and a purchase fails; only a test may set OwnedPurchases.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -93,9 +93,6 @@ namespace Plugin.InAppBilling
         // What the user owns; empty by default.
         public static List<InAppBillingPurchase> OwnedPurchases { get; } = new List<InAppBillingPurchase>();
 
-        // Answers a purchase; when null every purchase fails with ItemUnavailable.
-        public static Func<string, ItemType, string, Task<InAppBillingPurchase>> PurchaseHandler { get; set; }
-
         public bool IsConnected { get; private set; }
 
         public static void HandleActivityResult(int requestCode, Result resultCode, Intent data)
@@ -132,12 +129,7 @@ namespace Plugin.InAppBilling
             {
                 return Task.FromException<InAppBillingPurchase>(NotConnected());
             }
-            var handler = PurchaseHandler;
-            if (handler == null)
-            {
-                return Task.FromException<InAppBillingPurchase>(new InAppBillingPurchaseException(PurchaseError.ItemUnavailable));
-            }
-            return handler(productId, itemType, payload);
+            return Task.FromException<InAppBillingPurchase>(new InAppBillingPurchaseException(PurchaseError.ItemUnavailable));
         }
 
         static Exception NotConnected() =>
