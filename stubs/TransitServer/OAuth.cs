@@ -1,6 +1,7 @@
 // Stand-in of HERE OAuth / HERE Public Transit v8 / Google Places for the myDepartures app,
 // not the real service. This file: POST /oauth2/token (OAuth 1.0 HMAC-SHA256 signed
-// client-credentials grant) and the bearer tokens it hands out.
+// client-credentials grant) and the bearer tokens it hands out. A token carries its expiry and
+// a signature made with the data file's token key, so any run of the stand-in accepts it.
 
 using System;
 using System.Collections.Concurrent;
@@ -15,7 +16,7 @@ namespace TransitServer
     {
         private readonly TransitData data;
         private readonly Func<DateTimeOffset> clock;
-        private readonly ConcurrentDictionary<string, DateTimeOffset> tokens = new();
+        private DateTimeOffset revokedBefore = DateTimeOffset.MinValue;
         private readonly ConcurrentDictionary<string, DateTimeOffset> usedNonces = new();
 
         public OAuth(TransitData data, Func<DateTimeOffset> clock)
@@ -27,7 +28,7 @@ namespace TransitServer
 
         public int TokenLifetimeSeconds { get; set; }
 
-        public void RevokeAll() => tokens.Clear();
+        public void RevokeAll() => revokedBefore = clock();
 
         /// <summary>Answers a token request: (status, JSON body).</summary>
         public (int Status, object Body) IssueToken(string method, string scheme, string host, string rawPath,
@@ -88,9 +89,8 @@ namespace TransitServer
                     error_description = "errorCode: '400200'. Invalid grant_type, expecting client_credentials.",
                 });
 
-            string token = NewToken();
             int lifetime = TokenLifetimeSeconds;
-            tokens[token] = now.AddSeconds(lifetime);
+            string token = NewToken(now, now.AddSeconds(lifetime));
             return (200, new { access_token = token, token_type = "bearer", expires_in = lifetime });
         }
 
@@ -101,13 +101,17 @@ namespace TransitServer
             if (authorizationHeader == null || !authorizationHeader.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
                 return new { error = "Unauthorized", error_description = "No credentials found" };
             string token = authorizationHeader.Substring(prefix.Length).Trim();
-            if (!tokens.TryGetValue(token, out var expiry))
+            // payload "expiry.issued.random" (Unix milliseconds), then "." and its signature
+            int dot = token.LastIndexOf('.');
+            string payload = dot < 0 ? "" : token.Substring(0, dot);
+            string[] fields = payload.Split('.');
+            if (dot < 0 || fields.Length != 3 ||
+                !CryptographicOperations.FixedTimeEquals(Encoding.ASCII.GetBytes(TokenSignature(payload)), Encoding.ASCII.GetBytes(token.Substring(dot + 1))) ||
+                !long.TryParse(fields[0], out long expiry) || !long.TryParse(fields[1], out long issued) ||
+                issued <= revokedBefore.ToUnixTimeMilliseconds())
                 return new { error = "Unauthorized", error_description = "Token Validation Failure - invalid token" };
-            if (clock() >= expiry)
-            {
-                tokens.TryRemove(token, out _);
+            if (clock().ToUnixTimeMilliseconds() >= expiry)
                 return new { error = "Unauthorized", error_description = "Token Validation Failure - token is expired" };
-            }
             return null;
         }
 
@@ -155,10 +159,20 @@ namespace TransitServer
             return Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(baseString)));
         }
 
-        private static string NewToken()
+        private string NewToken(DateTimeOffset issued, DateTimeOffset expiry)
         {
-            var bytes = RandomNumberGenerator.GetBytes(48);
-            return Convert.ToBase64String(bytes).TrimEnd('=').Replace('+', '-').Replace('/', '_');
+            string payload = expiry.ToUnixTimeMilliseconds() + "." + issued.ToUnixTimeMilliseconds() + "." +
+                             Base64Url(RandomNumberGenerator.GetBytes(24));
+            return payload + "." + TokenSignature(payload);
         }
+
+        private string TokenSignature(string payload)
+        {
+            using var hmac = new HMACSHA256(Encoding.UTF8.GetBytes(data.TokenKey));
+            return Base64Url(hmac.ComputeHash(Encoding.UTF8.GetBytes(payload)));
+        }
+
+        private static string Base64Url(byte[] bytes) =>
+            Convert.ToBase64String(bytes).TrimEnd('=').Replace('+', '-').Replace('/', '_');
     }
 }

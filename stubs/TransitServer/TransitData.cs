@@ -19,6 +19,7 @@ namespace TransitServer
         public string ConsumerKey { get; set; }
         public string ConsumerSecret { get; set; }
         public string MapsApiKey { get; set; }
+        public string TokenKey { get; set; }
         public int TokenLifetimeSeconds { get; set; } = 86399;
         public int TimestampToleranceSeconds { get; set; } = 600;
         public double WalkingSpeedMetresPerSecond { get; set; } = 1.3;
