@@ -27,8 +27,7 @@ namespace myDepartures.Fragments
         private RecyclerView departuresList;
         private TimetableNestedAdapter departuresAdapter;
         /// <summary>
-        /// A single token source serves the whole fragment. Once OnPause cancels it, later resumes
-        /// pass a token that is already cancelled.
+        /// OnPause cancels the current location lookup; each resume starts a new token source.
         /// </summary>
         private CancellationTokenSource cancellationTokenSource = new CancellationTokenSource();
         private int boardIndex;
@@ -195,6 +194,7 @@ namespace myDepartures.Fragments
             base.OnResume();
             HasOptionsMenu = true;
 
+            cancellationTokenSource = new CancellationTokenSource();
             await NearToMeVM.GetLocation(cancellationTokenSource.Token);
             NearToMeVM.GetNextDepartureCommand.Execute(null);
         }

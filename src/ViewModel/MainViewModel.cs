@@ -391,6 +391,7 @@ namespace myDepartures.ViewModel {
               response.Routes.ForEach(x => {
                 widgetData.Routes.Add(x);
               });
+              widgetData.UpdateTime = DateTime.Now;
               ConnectionsUpdated?.Invoke(null, EventArgs.Empty);
               return;
             }

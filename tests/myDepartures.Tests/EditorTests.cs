@@ -98,7 +98,7 @@ namespace myDepartures.Tests
         }
 
         // Job 18: origin and destination by name, Search lists trips with their legs; Back saves the
-        // route board; one whose destination was not found is not saved.
+        // route board stamped with the search's time; one whose destination was not found is not saved.
         [Fact]
         public void NewRouteBoardIsSavedOnlyWithAFoundDestination()
         {
@@ -106,6 +106,7 @@ namespace myDepartures.Tests
             PhoneLab.Drawer(phone, "nav_AddRoute");
             phone.Type("departureStop_txtBox", "British Library");
             phone.Type("arrivalStop_txtBox", "Big Ben");
+            var searched = DateTime.Now;
             phone.Tap("search_btn");
             phone.Wait();
             var trips = phone.Screen();
@@ -113,7 +114,8 @@ namespace myDepartures.Tests
             Assert.Contains("TextView #arrivalName \"Westminster\"", trips);
             phone.Do("back");
             phone.Wait();
-            Assert.Contains("TextView #routeName \"King's Cross St. Pancras - Westminster\"", phone.Screen());
+            var boards = phone.Screen();
+            Assert.Contains(new[] { searched, DateTime.Now }, t => boards.Contains("TextView #routeName \"King's Cross St. Pancras - Westminster\"\n        TextView #updateTime \"Updated: " + t.ToShortTimeString()));
 
             PhoneLab.Drawer(phone, "nav_AddRoute");
             phone.Type("departureStop_txtBox", "British Library");

@@ -48,7 +48,7 @@ namespace myDepartures.Tests
         }
 
         // The radius set in Settings: 1000 m from King's Cross reaches Euston too, so the stops are
-        // listed; picking Euston shows its departures.
+        // listed; picking Euston shows its departures; after its map and Up the list is whole.
         [Fact]
         public void RadiusFromSettingsDecidesTheStopsListed()
         {
@@ -68,6 +68,12 @@ namespace myDepartures.Tests
             phone.Tap("selectStationList", 2);
             phone.Wait();
             Assert.Contains("#collapsingToolbarNearToMe \"Euston\"", phone.Screen());
+            // Back from the map and Up: the list still knows the position and the lines.
+            phone.Do("menu menu_item_map");
+            phone.Do("back");
+            phone.Do("up");
+            phone.Wait();
+            Assert.All(Rows(phone.Screen()), r => Assert.Matches("#stationDistance \"\\d+ m\"[\\s\\S]*#Identifier", r));
         }
 
         // A stop whose departures all end there is left out of the list; picking the stop listed
