@@ -16,19 +16,13 @@ namespace TransitServer
     {
         private readonly TransitData data;
         private readonly Func<DateTimeOffset> clock;
-        private DateTimeOffset revokedBefore = DateTimeOffset.MinValue;
         private readonly ConcurrentDictionary<string, DateTimeOffset> usedNonces = new();
 
         public OAuth(TransitData data, Func<DateTimeOffset> clock)
         {
             this.data = data;
             this.clock = clock;
-            TokenLifetimeSeconds = data.TokenLifetimeSeconds;
         }
-
-        public int TokenLifetimeSeconds { get; set; }
-
-        public void RevokeAll() => revokedBefore = clock();
 
         /// <summary>Answers a token request: (status, JSON body).</summary>
         public (int Status, object Body) IssueToken(string method, string scheme, string host, string rawPath,
@@ -89,8 +83,8 @@ namespace TransitServer
                     error_description = "errorCode: '400200'. Invalid grant_type, expecting client_credentials.",
                 });
 
-            int lifetime = TokenLifetimeSeconds;
-            string token = NewToken(now, now.AddSeconds(lifetime));
+            int lifetime = data.TokenLifetimeSeconds;
+            string token = NewToken(now.AddSeconds(lifetime));
             return (200, new { access_token = token, token_type = "bearer", expires_in = lifetime });
         }
 
@@ -101,14 +95,11 @@ namespace TransitServer
             if (authorizationHeader == null || !authorizationHeader.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
                 return new { error = "Unauthorized", error_description = "No credentials found" };
             string token = authorizationHeader.Substring(prefix.Length).Trim();
-            // payload "expiry.issued.random" (Unix milliseconds), then "." and its signature
-            int dot = token.LastIndexOf('.');
-            string payload = dot < 0 ? "" : token.Substring(0, dot);
-            string[] fields = payload.Split('.');
-            if (dot < 0 || fields.Length != 3 ||
-                !CryptographicOperations.FixedTimeEquals(Encoding.ASCII.GetBytes(TokenSignature(payload)), Encoding.ASCII.GetBytes(token.Substring(dot + 1))) ||
-                !long.TryParse(fields[0], out long expiry) || !long.TryParse(fields[1], out long issued) ||
-                issued <= revokedBefore.ToUnixTimeMilliseconds())
+            // payload "expiry.random" (expiry in Unix milliseconds), then "." and its signature
+            string[] fields = token.Split('.');
+            if (fields.Length != 3 ||
+                !CryptographicOperations.FixedTimeEquals(Encoding.ASCII.GetBytes(Sign(fields[0] + "." + fields[1], data.TokenKey)), Encoding.ASCII.GetBytes(fields[2])) ||
+                !long.TryParse(fields[0], out long expiry))
                 return new { error = "Unauthorized", error_description = "Token Validation Failure - invalid token" };
             if (clock().ToUnixTimeMilliseconds() >= expiry)
                 return new { error = "Unauthorized", error_description = "Token Validation Failure - token is expired" };
@@ -159,20 +150,10 @@ namespace TransitServer
             return Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(baseString)));
         }
 
-        private string NewToken(DateTimeOffset issued, DateTimeOffset expiry)
+        private string NewToken(DateTimeOffset expiry)
         {
-            string payload = expiry.ToUnixTimeMilliseconds() + "." + issued.ToUnixTimeMilliseconds() + "." +
-                             Base64Url(RandomNumberGenerator.GetBytes(24));
-            return payload + "." + TokenSignature(payload);
+            string payload = expiry.ToUnixTimeMilliseconds() + "." + Convert.ToHexString(RandomNumberGenerator.GetBytes(24));
+            return payload + "." + Sign(payload, data.TokenKey);
         }
-
-        private string TokenSignature(string payload)
-        {
-            using var hmac = new HMACSHA256(Encoding.UTF8.GetBytes(data.TokenKey));
-            return Base64Url(hmac.ComputeHash(Encoding.UTF8.GetBytes(payload)));
-        }
-
-        private static string Base64Url(byte[] bytes) =>
-            Convert.ToBase64String(bytes).TrimEnd('=').Replace('+', '-').Replace('/', '_');
     }
 }

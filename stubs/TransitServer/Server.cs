@@ -66,16 +66,6 @@ namespace TransitServer
         /// <summary>The server's clock (token expiry, OAuth timestamps, "now" for departures and routes).</summary>
         public Func<DateTimeOffset> Clock { get; set; } = () => DateTimeOffset.UtcNow;
 
-        /// <summary>Lifetime of tokens issued from now on (default from the data file).</summary>
-        public int TokenLifetimeSeconds
-        {
-            get => oauth.TokenLifetimeSeconds;
-            set => oauth.TokenLifetimeSeconds = value;
-        }
-
-        /// <summary>Forgets every issued token, so the next call with one gets 401.</summary>
-        public void RevokeTokens() => oauth.RevokeAll();
-
         /// <summary>Raised after each answer with "METHOD /path?query -> status".</summary>
         public event Action<string> RequestLogged;
 
