@@ -65,7 +65,7 @@ namespace myDepartures
             int appWidgetId = intent.GetIntExtra("appWidgetId", 0);
             int[] appWidgetIds = intent.GetIntArrayExtra("appWidgetIds") ?? new int[] { };
 
-            if (myConfig == null || intent.Action.Equals("android.appwidget.action.APPWIDGET_UPDATE") || DataStoreHelper.LoadValueBool("ForceReloadConfigFile", false))
+            if (myConfig == null || intent.Action.Equals("android.appwidget.action.APPWIDGET_UPDATE") || intent.Action.Equals("android.appwidget.action.APPWIDGET_DELETED") || DataStoreHelper.LoadValueBool("ForceReloadConfigFile", false))
             {
                 try
                 {
@@ -282,7 +282,7 @@ namespace myDepartures
                         remoteViews.SetViewVisibility(Resource.Id.progress, ViewStates.Gone);
                         appWidgetManager.PartiallyUpdateAppWidget(data.WidgetID, remoteViews);
                     }
-                });
+                }).Wait();
             }
         }
     }

@@ -64,7 +64,7 @@ namespace myDepartures
             if (appWidgetIds == null)
                 appWidgetIds = new int[] { };
 
-            if (myConfig == null || intent.Action.Equals("android.appwidget.action.APPWIDGET_UPDATE") || DataStoreHelper.LoadValueBool("ForceReloadConfigFile", false))
+            if (myConfig == null || intent.Action.Equals("android.appwidget.action.APPWIDGET_UPDATE") || intent.Action.Equals("android.appwidget.action.APPWIDGET_DELETED") || DataStoreHelper.LoadValueBool("ForceReloadConfigFile", false))
             {
                 try
                 {
@@ -243,7 +243,7 @@ namespace myDepartures
                         remoteViews.SetViewVisibility(Resource.Id.pb_load, ViewStates.Gone);
                         appWidgetManager.PartiallyUpdateAppWidget(data.WidgetID, remoteViews);
                     }
-                });
+                }).Wait();
             }
         }
 

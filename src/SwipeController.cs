@@ -84,7 +84,11 @@ namespace myDepartures
         public override bool OnMove(RecyclerView recyclerView, RecyclerView.ViewHolder viewHolder, RecyclerView.ViewHolder target)
         {
             // The adapter reorders its items on each step. Returning true tells ItemTouchHelper
-            // the move was accepted.
+            // the move was accepted. The gesture's first start and latest target are kept for
+            // ClearView.
+            if (dragFrom == -1)
+                dragFrom = viewHolder.AdapterPosition;
+            dragTo = target.AdapterPosition;
             adapter.onItemMove(viewHolder.AdapterPosition, target.AdapterPosition);
             return true;
         }

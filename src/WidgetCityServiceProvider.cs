@@ -78,7 +78,7 @@ namespace myDepartures
 
         public long GetItemId(int position)
         {
-            // The position is used as the id. HasStableIds returns true, but ids shift whenever
+            // The position is used as the id, so HasStableIds returns false: ids shift whenever
             // the list is reordered.
             return position;
         }
@@ -199,7 +199,7 @@ namespace myDepartures
 
         public bool HasStableIds
         {
-            get { return true; }
+            get { return false; }
         }
 
         public void OnCreate()

@@ -196,7 +196,7 @@ namespace myDepartures
 
         public bool HasStableIds
         {
-            get { return true; }
+            get { return false; }
         }
 
         public void OnCreate()

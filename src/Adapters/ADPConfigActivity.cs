@@ -158,7 +158,7 @@ namespace myDepartures.Adapters
                         LineIdentifier li = new LineIdentifier(context);
                         li.SetText(s);
                         vH.MetroLines.AddView(li);
-                        vH.MetroLines.Visibility = ViewStates.Visible;
+                        vH.LayoutMetro.Visibility = ViewStates.Visible;
                     }
                 }
                 else
@@ -172,7 +172,7 @@ namespace myDepartures.Adapters
                         LineIdentifier li = new LineIdentifier(context);
                         li.SetText(s);
                         vH.TrainLines.AddView(li);
-                        vH.TrainLines.Visibility = ViewStates.Visible;
+                        vH.LayoutTrain.Visibility = ViewStates.Visible;
                     }
                 }
                 else
@@ -186,7 +186,7 @@ namespace myDepartures.Adapters
                         LineIdentifier li = new LineIdentifier(context);
                         li.SetText(s);
                         vH.OtherLines.AddView(li);
-                        vH.OtherLines.Visibility = ViewStates.Visible;
+                        vH.LayoutOther.Visibility = ViewStates.Visible;
                     }
                 }
                 else

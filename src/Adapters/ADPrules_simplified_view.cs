@@ -184,6 +184,7 @@ namespace myDepartures.Adapters
             BaseLayout = itemView.FindViewById<LinearLayout>(Resource.Id.base_card_view);
             LinesLayout = itemView.FindViewById<FlowLayout>(Resource.Id.routes_card_lines_layout);
             BaseLayout = (LinearLayout)itemView;
+            itemView.Click += (sender, e) => listenerClick(AdapterPosition);
 
         }
     }

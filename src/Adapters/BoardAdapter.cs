@@ -103,7 +103,7 @@ namespace myDepartures.Adapters
             try
             {
                 // An unset UserLocation or missing coordinates throw here; the error is reported
-                // and the distance is left as it was.
+                // and the distance is cleared.
                 distance = HaversineFormula.CalculateDistance(false, item.Place.Location.Lat, item.Place.Location.Lng, UserLocation.Latitude, UserLocation.Longitude) * 1000;
             }
             catch (Exception ex)
@@ -114,8 +114,12 @@ namespace myDepartures.Adapters
             if (distance != null)
             {
                 // Rounded to the nearest 10 m: for example, 1234.6 km×1000 → 123.46 → 123 → 1230.
-                // A failed calculation leaves the recycled holder's old text in place.
                 boardViewHolder.StationDistance.Text = Math.Round((double)distance / 10, 0) * 10 + context.Resources.GetString(Resource.String.meters);
+            }
+            else
+            {
+                // A failed calculation clears the text a recycled holder may still show.
+                boardViewHolder.StationDistance.Text = string.Empty;
             }
 
             // A new layout manager is attached on every bind, because each stop has its own nested

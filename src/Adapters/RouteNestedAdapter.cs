@@ -89,8 +89,8 @@ namespace myDepartures.Adapters
             holder.ArrivalName.Text = section.Arrival.Place.Name;
             holder.ArrivalTime.Text = section.Arrival.Time.ToShortTimeString();
 
-            // Modes outside the four listed leave the icon unchanged, so a recycled row keeps the
-            // previous leg's icon.
+            // Modes outside the four listed have no icon, so a recycled row drops the previous
+            // leg's icon.
             switch (section.Transport.SimpleMode)
             {
                 case TransitModesSimple.bus:
@@ -104,6 +104,9 @@ namespace myDepartures.Adapters
                     break;
                 case TransitModesSimple.train:
                     holder.Icon.SetImageDrawable(ContextCompat.GetDrawable(context, Resource.Drawable.icons8_train_64));
+                    break;
+                default:
+                    holder.Icon.SetImageDrawable(null);
                     break;
             }
 

@@ -115,6 +115,7 @@ namespace myDepartures.Adapters
             RouteName = itemView.FindViewById<TextView>(Resource.Id.route_card_departure_time);
             Duration = itemView.FindViewById<TextView>(Resource.Id.routes_card_duration);
             BaseLayout = (AndroidX.CardView.Widget.CardView)itemView;
+            itemView.Click += (sender, e) => listenerClick(AdapterPosition);
         }
     }
 }

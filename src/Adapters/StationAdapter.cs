@@ -35,7 +35,7 @@ namespace myDepartures.Adapters
 
         /// <summary>
         /// Tapping the station checkbox toggles filter mode for that card and records it as
-        /// SelectedPosition so nested line clicks can refresh it.
+        /// SelectedPosition.
         /// </summary>
         private void OnClick(int position)
         {
@@ -126,12 +126,12 @@ namespace myDepartures.Adapters
             StationNestedAdapter adapter = new StationNestedAdapter(context, station.Transports, station.FilterMode);
             holder.LinesList.SetAdapter(adapter);
 
-            // A line toggle refreshes the card at SelectedPosition, that is the last station
-            // tapped, so its Select all checkbox reflects the change.
+            // A line toggle refreshes the card that holds the line, so its Select all checkbox
+            // reflects the change.
             adapter.ItemClick += (object sender, int e) =>
             {
-                if (SelectedPosition > -1 && SelectedPosition < items.Count)
-                    NotifyItemChanged(SelectedPosition);
+                if (holder.AdapterPosition > -1 && holder.AdapterPosition < items.Count)
+                    NotifyItemChanged(holder.AdapterPosition);
             };
 
         }

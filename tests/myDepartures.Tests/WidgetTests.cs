@@ -1,6 +1,7 @@
 using Android.Phone;
 using myDepartures.Model;
 using Newtonsoft.Json;
+using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Xunit;
@@ -101,6 +102,42 @@ namespace myDepartures.Tests
             Assert.Equal(first.UpdateTime, board.UpdateTime);
             Assert.NotEmpty(board.Routes);
             Assert.Equal(0, board.WidgetID);
+        }
+
+        // Two widgets of a kind refreshed together both keep what they fetched, and removing a
+        // widget keeps what the others fetched since its receiver last read the boards.
+        [Fact]
+        public void RefreshesOfSeveralWidgetsAreAllKept()
+        {
+            using var phone = lab.MainPage();
+            PhoneLab.Drawer(phone, "nav_AddDepartures");
+            phone.Type("departure_txtBox", "Trafalgar Square");
+            phone.Tap("search_btn");
+            phone.Wait();
+            phone.Tap("stationSelected");
+            phone.Tap("lineSelected");
+            phone.Do("back");
+            PhoneLab.Drawer(phone, "nav_AddRoute");
+            phone.Type("departureStop_txtBox", "British Library");
+            phone.Type("arrivalStop_txtBox", "National Gallery");
+            phone.Tap("search_btn");
+            phone.Wait();
+            phone.Do("back");
+            phone.Do("sleep 11");
+            foreach (var (provider, board) in new[] { ("AppWidgetDepartures", 1), ("AppWidgetDepartures", 3), ("AppWidgetRoutes", 2), ("AppWidgetRoutes", 4) })
+            {
+                phone.Do("widget add " + provider);
+                phone.Tap("widgetsList", board);
+                phone.Tap("add_btn");
+            }
+            var tapped = DateTime.Now;
+            foreach (var taps in new[] { "1 btnUpdate,2 btnUpdate", "3 iv_refresh,4 iv_refresh", "3 iv_refresh" })
+            {
+                taps.Split(',').ToList().ForEach(x => phone.Do("widget tap " + x));
+                phone.Wait();
+            }
+            phone.Do("widget remove 1");
+            Assert.All(Boards(phone), x => Assert.True(x.UpdateTime > tapped, x.Name));
         }
 
         // Job 22 [22]: what the app changes reaches the widgets when it pauses.
