@@ -51,14 +51,15 @@ namespace myDepartures
             catch (TaskCanceledException tce)
             {
                 Crashes.TrackError(tce);
-                // A cancelled request still raises UpdateFinished, but other network errors leave
-                // without it, so listeners may stay in the started state.
+                // A cancelled request raises UpdateFinished here, like the other network errors
+                // below, so listeners do not stay in the started state.
                 UpdateFinished?.Invoke(this, null);
                 throw tce;
             }
             catch (Exception ex)
             {
                 Crashes.TrackError(ex);
+                UpdateFinished?.Invoke(this, EventArgs.Empty);
                 throw ex;
             }
 

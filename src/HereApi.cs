@@ -81,9 +81,9 @@ namespace myDepartures
                         url, new StringContent($"grant_type=" + Uri.EscapeDataString("client_credentials"),
                         Encoding.UTF8, "application/x-www-form-urlencoded"));
 
-                    // This finally block raises UpdateFinished, but this method never raises
-                    // UpdateStarted. Listeners that count start and finish pairs see an extra
-                    // finish after every authorization attempt.
+                    // UpdateStarted is raised here, where the finally block below is sure to raise
+                    // its UpdateFinished, so listeners see one pair for each answered attempt.
+                    UpdateStarted?.Invoke(this, EventArgs.Empty);
                     try
                     {
                         // Ensure the request was successful
@@ -135,9 +135,8 @@ namespace myDepartures
         public async Task<StationsResponse> GetStations(double lat, double lon, string authToken, CancellationToken cancellationToken)
         {
             // UpdateStarted is raised before any request work. Each path below that leaves the
-            // method must raise UpdateFinished exactly once. Cancellation does it in its own
-            // catch. Other send failures skip it, because the finally block is only attached to
-            // the second try.
+            // method must raise UpdateFinished exactly once. Send failures do it in their own
+            // catches, because the finally block is only attached to the second try.
             UpdateStarted?.Invoke(this, EventArgs.Empty);
 
             // Get the result from the request, this could throw an execption that should be catch in the  call using this method.
@@ -172,6 +171,7 @@ namespace myDepartures
             catch (Exception e)
             {
                 Crashes.TrackError(e);
+                UpdateFinished?.Invoke(this, EventArgs.Empty);
                 throw e;
             }
             // Ensure the request was successful
@@ -243,6 +243,9 @@ namespace myDepartures
 
                 // Track
                 Crashes.TrackError(e);
+
+                // Stop
+                UpdateFinished?.Invoke(this, EventArgs.Empty);
 
                 // No data
                 throw e;
@@ -317,6 +320,9 @@ namespace myDepartures
                 
                 // Track
                 Crashes.TrackError(e);
+
+                // Stop
+                UpdateFinished?.Invoke(this, EventArgs.Empty);
 
                 // No data
                 throw e;
@@ -393,6 +399,9 @@ namespace myDepartures
 
                 // Track
                 Crashes.TrackError(e);
+
+                // Stop
+                UpdateFinished?.Invoke(this, EventArgs.Empty);
 
                 // No data
                 throw e;
