@@ -181,6 +181,12 @@ namespace myDepartures
                 // The response body is not read.
                 if (!response.IsSuccessStatusCode)
                 {
+                    if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+                    {
+                        DataStoreHelper.SaveValue("AuthToken", string.Empty);
+                        DataStoreHelper.SaveValue("AuthTokenExpIn", 0L);
+                    }
+
                     // No data
                     throw new Exception(response.StatusCode.ToString());
                 }
@@ -253,12 +259,17 @@ namespace myDepartures
             // Ensure the request was successful
             try
             {
-                // A 401 returned normally reaches this branch, not the one above. Here the stored
-                // token is not cleared; only the status is reported.
+                // A 401 returned normally reaches this branch, not the one above, so the stored
+                // token is cleared here too.
                 if (!response.IsSuccessStatusCode)
                 {
                     // Get status
                     var status = response.StatusCode;
+                    if (status == System.Net.HttpStatusCode.Unauthorized)
+                    {
+                        DataStoreHelper.SaveValue("AuthToken", string.Empty);
+                        DataStoreHelper.SaveValue("AuthTokenExpIn", 0L);
+                    }
 
                     // No data
                     throw new Exception(status.ToString());
@@ -334,6 +345,11 @@ namespace myDepartures
                 {
                     // Get status
                     var status = response.StatusCode;
+                    if (status == System.Net.HttpStatusCode.Unauthorized)
+                    {
+                        DataStoreHelper.SaveValue("AuthToken", string.Empty);
+                        DataStoreHelper.SaveValue("AuthTokenExpIn", 0L);
+                    }
 
                     // No data
                     throw new Exception(status.ToString());
@@ -413,6 +429,11 @@ namespace myDepartures
                 {
                     // Get status
                     var status = response.StatusCode;
+                    if (status == System.Net.HttpStatusCode.Unauthorized)
+                    {
+                        DataStoreHelper.SaveValue("AuthToken", string.Empty);
+                        DataStoreHelper.SaveValue("AuthTokenExpIn", 0L);
+                    }
 
                     // No data
                     throw new Exception(status.ToString());
