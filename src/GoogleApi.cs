@@ -38,7 +38,7 @@ namespace myDepartures
             // the place text is inserted without escaping.
             var uri = new Uri(new Uri("ms-appx://"), $"{Application.Context.GetString(Resource.String.google_maps_url)}/maps/api/place/findplacefromtext/json?input={place}&inputtype=textquery&fields=geometry&key={Application.Context.GetString(Resource.String.MapApiKey)}");
 
-            var client = new HttpClient();
+            using var client = new HttpClient();
 
             HttpResponseMessage httpResponse;
             try
@@ -83,6 +83,7 @@ namespace myDepartures
             }
             finally
             {
+                httpResponse.Dispose();
                 UpdateFinished?.Invoke(this, EventArgs.Empty);
             }
         }

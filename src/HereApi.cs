@@ -145,8 +145,8 @@ namespace myDepartures
             // The absolute https string replaces the base URI when combined, so the final request
             // goes to the https address.
             Uri uri = new Uri(new Uri("ms-appx://"), paramsQuery);
-            // A new HttpClient is created per call and not disposed.
-            HttpClient client = new HttpClient();
+            // A new HttpClient is created per call and disposed when the call ends.
+            using HttpClient client = new HttpClient();
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
             HttpResponseMessage response;
             try
@@ -205,6 +205,7 @@ namespace myDepartures
             }
             finally
             {
+                response.Dispose();
                 UpdateFinished?.Invoke(this, EventArgs.Empty);
             }
         }
@@ -218,7 +219,7 @@ namespace myDepartures
             string paramsQuery = $"{Android.App.Application.Context.GetString(Resource.String.here_transit_url)}/v8/departures?ids={ids}&maxPerBoard=50&maxPerTransport=10";
             string jsonResponse = string.Empty;
             Uri uri = new Uri(new Uri("ms-appx://"), paramsQuery);
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
             HttpResponseMessage? response = null;
             try
@@ -289,6 +290,7 @@ namespace myDepartures
             }
             finally
             {
+                response.Dispose();
                 UpdateFinished?.Invoke(this, EventArgs.Empty);
             }
         }
@@ -302,7 +304,7 @@ namespace myDepartures
             string paramsQuery = $"{Android.App.Application.Context.GetString(Resource.String.here_transit_url)}/v8/departures?in={latitude.ToString(CultureInfo.InvariantCulture)},{longitude.ToString(CultureInfo.InvariantCulture)};r={radius}&maxPerBoard=50&maxPerTransport=10";
             string jsonResponse = string.Empty;
             Uri uri = new Uri(new Uri("ms-appx://"), paramsQuery);
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
             HttpResponseMessage? response = null;
             try
@@ -369,6 +371,7 @@ namespace myDepartures
             }
             finally
             {
+                response.Dispose();
                 UpdateFinished?.Invoke(this, EventArgs.Empty);
             }
         }
@@ -386,7 +389,7 @@ namespace myDepartures
             string paramsQuery = $"{Android.App.Application.Context.GetString(Resource.String.here_transit_url)}/v8/routes?origin={origin}&destination={destination}&alternatives=6&pedestrian[maxDistance]=500&return=travelSummary";
             string jsonResponse = string.Empty;
             Uri uri = new Uri(new Uri("ms-appx://"), paramsQuery);
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
             HttpResponseMessage? response = null;
             try
@@ -453,6 +456,7 @@ namespace myDepartures
             }
             finally
             {
+                response.Dispose();
                 UpdateFinished?.Invoke(this, EventArgs.Empty);
             }
         }

@@ -439,7 +439,7 @@ namespace myDepartures.ViewModel {
           throw new Exception(Application.Context.GetString(Resource.String.string_tooManyRequests));
         }
         NextDepartureResponse response = null;
-        CancellationTokenSource cts = new CancellationTokenSource();
+        using CancellationTokenSource cts = new CancellationTokenSource();
         cts.CancelAfter(5000);//5 seconds timeout
         TransitSearchStarted?.Invoke(null, EventArgs.Empty);
         if (!CheckValidityToken()) {

@@ -187,7 +187,7 @@ namespace myDepartures.ViewModel
           throw new Exception("Unknown user location!");
         }
 
-        var cancellationTokenSource = new CancellationTokenSource();
+        using var cancellationTokenSource = new CancellationTokenSource();
         // The five-second limit covers only the departures request. Sign-in runs without a
         // timeout.
         cancellationTokenSource.CancelAfter(5000);
