@@ -201,9 +201,12 @@ namespace myDepartures
             where T : new()
         {
 
-            // The boolean result of the timed wait is ignored: after 5 seconds the load goes ahead
-            // without the permit, and the finally still releases.
-            await _lock.WaitAsync(5000);
+            // A save holding the permit for more than 5 seconds fails the load, rather than letting
+            // it read the file while it is written and release a permit it does not hold.
+            if (!await _lock.WaitAsync(5000))
+            {
+                throw new TimeoutException();
+            }
 
             try
             {
