@@ -38,7 +38,7 @@ namespace myDepartures
             // the place text is inserted without escaping.
             var uri = new Uri(new Uri("ms-appx://"), $"{Application.Context.GetString(Resource.String.google_maps_url)}/maps/api/place/findplacefromtext/json?input={place}&inputtype=textquery&fields=geometry&key={Application.Context.GetString(Resource.String.MapApiKey)}");
 
-            var client = new HttpClient();
+            using var client = new HttpClient();
 
             HttpResponseMessage httpResponse;
             try
@@ -51,14 +51,15 @@ namespace myDepartures
             catch (TaskCanceledException tce)
             {
                 Crashes.TrackError(tce);
-                // A cancelled request still raises UpdateFinished, but other network errors leave
-                // without it, so listeners may stay in the started state.
+                // A cancelled request raises UpdateFinished here, like the other network errors
+                // below, so listeners do not stay in the started state.
                 UpdateFinished?.Invoke(this, null);
                 throw tce;
             }
             catch (Exception ex)
             {
                 Crashes.TrackError(ex);
+                UpdateFinished?.Invoke(this, EventArgs.Empty);
                 throw ex;
             }
 
@@ -82,6 +83,7 @@ namespace myDepartures
             }
             finally
             {
+                httpResponse.Dispose();
                 UpdateFinished?.Invoke(this, EventArgs.Empty);
             }
         }

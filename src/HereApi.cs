@@ -81,9 +81,9 @@ namespace myDepartures
                         url, new StringContent($"grant_type=" + Uri.EscapeDataString("client_credentials"),
                         Encoding.UTF8, "application/x-www-form-urlencoded"));
 
-                    // This finally block raises UpdateFinished, but this method never raises
-                    // UpdateStarted. Listeners that count start and finish pairs see an extra
-                    // finish after every authorization attempt.
+                    // UpdateStarted is raised here, where the finally block below is sure to raise
+                    // its UpdateFinished, so listeners see one pair for each answered attempt.
+                    UpdateStarted?.Invoke(this, EventArgs.Empty);
                     try
                     {
                         // Ensure the request was successful
@@ -135,9 +135,8 @@ namespace myDepartures
         public async Task<StationsResponse> GetStations(double lat, double lon, string authToken, CancellationToken cancellationToken)
         {
             // UpdateStarted is raised before any request work. Each path below that leaves the
-            // method must raise UpdateFinished exactly once. Cancellation does it in its own
-            // catch. Other send failures skip it, because the finally block is only attached to
-            // the second try.
+            // method must raise UpdateFinished exactly once. Send failures do it in their own
+            // catches, because the finally block is only attached to the second try.
             UpdateStarted?.Invoke(this, EventArgs.Empty);
 
             // Get the result from the request, this could throw an execption that should be catch in the  call using this method.
@@ -146,8 +145,8 @@ namespace myDepartures
             // The absolute https string replaces the base URI when combined, so the final request
             // goes to the https address.
             Uri uri = new Uri(new Uri("ms-appx://"), paramsQuery);
-            // A new HttpClient is created per call and not disposed.
-            HttpClient client = new HttpClient();
+            // A new HttpClient is created per call and disposed when the call ends.
+            using HttpClient client = new HttpClient();
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
             HttpResponseMessage response;
             try
@@ -172,6 +171,7 @@ namespace myDepartures
             catch (Exception e)
             {
                 Crashes.TrackError(e);
+                UpdateFinished?.Invoke(this, EventArgs.Empty);
                 throw e;
             }
             // Ensure the request was successful
@@ -181,6 +181,12 @@ namespace myDepartures
                 // The response body is not read.
                 if (!response.IsSuccessStatusCode)
                 {
+                    if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+                    {
+                        DataStoreHelper.SaveValue("AuthToken", string.Empty);
+                        DataStoreHelper.SaveValue("AuthTokenExpIn", 0L);
+                    }
+
                     // No data
                     throw new Exception(response.StatusCode.ToString());
                 }
@@ -199,6 +205,7 @@ namespace myDepartures
             }
             finally
             {
+                response.Dispose();
                 UpdateFinished?.Invoke(this, EventArgs.Empty);
             }
         }
@@ -212,7 +219,7 @@ namespace myDepartures
             string paramsQuery = $"{Android.App.Application.Context.GetString(Resource.String.here_transit_url)}/v8/departures?ids={ids}&maxPerBoard=50&maxPerTransport=10";
             string jsonResponse = string.Empty;
             Uri uri = new Uri(new Uri("ms-appx://"), paramsQuery);
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
             HttpResponseMessage? response = null;
             try
@@ -244,18 +251,26 @@ namespace myDepartures
                 // Track
                 Crashes.TrackError(e);
 
+                // Stop
+                UpdateFinished?.Invoke(this, EventArgs.Empty);
+
                 // No data
                 throw e;
             }
             // Ensure the request was successful
             try
             {
-                // A 401 returned normally reaches this branch, not the one above. Here the stored
-                // token is not cleared; only the status is reported.
+                // A 401 returned normally reaches this branch, not the one above, so the stored
+                // token is cleared here too.
                 if (!response.IsSuccessStatusCode)
                 {
                     // Get status
                     var status = response.StatusCode;
+                    if (status == System.Net.HttpStatusCode.Unauthorized)
+                    {
+                        DataStoreHelper.SaveValue("AuthToken", string.Empty);
+                        DataStoreHelper.SaveValue("AuthTokenExpIn", 0L);
+                    }
 
                     // No data
                     throw new Exception(status.ToString());
@@ -275,6 +290,7 @@ namespace myDepartures
             }
             finally
             {
+                response.Dispose();
                 UpdateFinished?.Invoke(this, EventArgs.Empty);
             }
         }
@@ -288,7 +304,7 @@ namespace myDepartures
             string paramsQuery = $"{Android.App.Application.Context.GetString(Resource.String.here_transit_url)}/v8/departures?in={latitude.ToString(CultureInfo.InvariantCulture)},{longitude.ToString(CultureInfo.InvariantCulture)};r={radius}&maxPerBoard=50&maxPerTransport=10";
             string jsonResponse = string.Empty;
             Uri uri = new Uri(new Uri("ms-appx://"), paramsQuery);
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
             HttpResponseMessage? response = null;
             try
@@ -318,6 +334,9 @@ namespace myDepartures
                 // Track
                 Crashes.TrackError(e);
 
+                // Stop
+                UpdateFinished?.Invoke(this, EventArgs.Empty);
+
                 // No data
                 throw e;
             }
@@ -328,6 +347,11 @@ namespace myDepartures
                 {
                     // Get status
                     var status = response.StatusCode;
+                    if (status == System.Net.HttpStatusCode.Unauthorized)
+                    {
+                        DataStoreHelper.SaveValue("AuthToken", string.Empty);
+                        DataStoreHelper.SaveValue("AuthTokenExpIn", 0L);
+                    }
 
                     // No data
                     throw new Exception(status.ToString());
@@ -347,6 +371,7 @@ namespace myDepartures
             }
             finally
             {
+                response.Dispose();
                 UpdateFinished?.Invoke(this, EventArgs.Empty);
             }
         }
@@ -364,7 +389,7 @@ namespace myDepartures
             string paramsQuery = $"{Android.App.Application.Context.GetString(Resource.String.here_transit_url)}/v8/routes?origin={origin}&destination={destination}&alternatives=6&pedestrian[maxDistance]=500&return=travelSummary";
             string jsonResponse = string.Empty;
             Uri uri = new Uri(new Uri("ms-appx://"), paramsQuery);
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
             HttpResponseMessage? response = null;
             try
@@ -394,6 +419,9 @@ namespace myDepartures
                 // Track
                 Crashes.TrackError(e);
 
+                // Stop
+                UpdateFinished?.Invoke(this, EventArgs.Empty);
+
                 // No data
                 throw e;
             }
@@ -404,6 +432,11 @@ namespace myDepartures
                 {
                     // Get status
                     var status = response.StatusCode;
+                    if (status == System.Net.HttpStatusCode.Unauthorized)
+                    {
+                        DataStoreHelper.SaveValue("AuthToken", string.Empty);
+                        DataStoreHelper.SaveValue("AuthTokenExpIn", 0L);
+                    }
 
                     // No data
                     throw new Exception(status.ToString());
@@ -423,6 +456,7 @@ namespace myDepartures
             }
             finally
             {
+                response.Dispose();
                 UpdateFinished?.Invoke(this, EventArgs.Empty);
             }
         }
