@@ -43,7 +43,9 @@ public sealed partial class Phone
     {
         foreach (var fragment in manager.Fragments.ToArray())
         {
-            MoveTo(fragment, Math.Min(ManagerState(manager), fragment.PhoneMaxState));
+            var target = Math.Min(ManagerState(manager), fragment.PhoneMaxState);
+            // A stopped activity's fragments keep their views (and dialogs), as on Android.
+            MoveTo(fragment, target == 1 && manager.Parent == null && fragment.PhoneState > 1 ? 2 : target);
         }
     }
 
