@@ -176,6 +176,7 @@ namespace Android.App
     public partial class Dialog : Java.Lang.Object, IDialogInterface
     {
         IDialogInterfaceOnDismissListener dismissListener;
+        IDialogInterfaceOnCancelListener cancelListener;
 
         public Dialog(Context context)
         {
@@ -202,6 +203,11 @@ namespace Android.App
             dismissListener = listener;
         }
 
+        public void SetOnCancelListener(IDialogInterfaceOnCancelListener listener)
+        {
+            cancelListener = listener;
+        }
+
         public virtual void Show()
         {
             IsShowing = true;
@@ -220,8 +226,13 @@ namespace Android.App
             dismissListener?.OnDismiss(this);
         }
 
+        // Back and a touch outside cancel: the cancel listener is told, then the dialog dismissed.
         public virtual void Cancel()
         {
+            if (IsShowing)
+            {
+                cancelListener?.OnCancel(this);
+            }
             Dismiss();
         }
 

@@ -332,6 +332,11 @@ namespace Android.Content
         void OnClick(IDialogInterface dialog, int which);
     }
 
+    public partial interface IDialogInterfaceOnCancelListener : Android.Runtime.IJavaObject
+    {
+        void OnCancel(IDialogInterface dialog);
+    }
+
     public partial interface IDialogInterfaceOnDismissListener : Android.Runtime.IJavaObject
     {
         void OnDismiss(IDialogInterface dialog);

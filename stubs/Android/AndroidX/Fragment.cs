@@ -129,17 +129,18 @@ namespace AndroidX.Fragment.App
         partial void HostRequestPermissions(string[] permissions, int requestCode);
     }
 
-    public partial class DialogFragment : Fragment, IDialogInterfaceOnDismissListener
+    public partial class DialogFragment : Fragment, IDialogInterfaceOnCancelListener, IDialogInterfaceOnDismissListener
     {
         Dialog dialog;
 
-        // The dialog from OnCreateDialog; dismissing it ends in OnDismiss.
+        // The dialog from OnCreateDialog; cancelling it calls OnCancel, dismissing it ends in OnDismiss.
         public Dialog Dialog
         {
             get => dialog;
             internal set
             {
                 dialog = value;
+                dialog?.SetOnCancelListener(this);
                 dialog?.SetOnDismissListener(this);
             }
         }
@@ -163,6 +164,10 @@ namespace AndroidX.Fragment.App
             {
                 HostDismiss();
             }
+        }
+
+        public virtual void OnCancel(IDialogInterface dialog)
+        {
         }
 
         public virtual void OnDismiss(IDialogInterface dialog)
