@@ -74,6 +74,8 @@ namespace myDepartures
             base.OnCreate(savedInstanceState);
             // Keeps fields such as resultColor across configuration changes.
             RetainInstance = true;
+            // The picked colour starts as the starting colour; each resume shows the pick so far.
+            resultColor = CurrentColor;
         }
 
         public override Dialog OnCreateDialog(Bundle savedInstanceState)
@@ -118,7 +120,7 @@ namespace myDepartures
                 colorPalete.Adapter = new Adapters.ColorGridViewAdapter(this.Activity, ColorPalete) { ItemResource = Resource.Layout.ColorGridItem };
 
             hexColor.InputType = Android.Text.InputTypes.TextFlagNoSuggestions;
-            hexColor.Text = GetHexColor(CurrentColor);
+            hexColor.Text = GetHexColor(resultColor);
 
             colorPalete.ItemClick += ColorPalete_ItemClick;
             seekBarRed.ProgressChanged += SeekBarProgressChanged;
@@ -130,12 +132,10 @@ namespace myDepartures
             if (CurrentColor != 0)
             {
                 colorCurrent.SetColorFilter(new Color(CurrentColor), PorterDuff.Mode.SrcAtop);
-                colorPreview.SetColorFilter(new Color(CurrentColor), PorterDuff.Mode.SrcAtop);
-                seekBarRed.Progress = Color.GetRedComponent(CurrentColor);
-                seekBarGreen.Progress = Color.GetGreenComponent(CurrentColor);
-                seekBarBlue.Progress = Color.GetBlueComponent(CurrentColor);
-
-                resultColor = CurrentColor;
+                colorPreview.SetColorFilter(new Color(resultColor), PorterDuff.Mode.SrcAtop);
+                seekBarRed.Progress = Color.GetRedComponent(resultColor);
+                seekBarGreen.Progress = Color.GetGreenComponent(resultColor);
+                seekBarBlue.Progress = Color.GetBlueComponent(resultColor);
             }
 
 
@@ -153,6 +153,15 @@ namespace myDepartures
 
 
         public event System.EventHandler<DialogColorEventArgs> DialogClosed;
+
+        /// <summary>
+        /// Back cancels as the Cancel button does: the starting colour is returned.
+        /// </summary>
+        public override void OnCancel(IDialogInterface dialog)
+        {
+            base.OnCancel(dialog);
+            resultColor = CurrentColor;
+        }
 
         /// <summary>
         /// Fires on every dismissal, including Cancel, which restores CurrentColor first.
@@ -179,7 +188,7 @@ namespace myDepartures
 
                 // Only the form #RRGGBB is accepted, e.g. "#1A2B3C"; alpha forms like #AARRGGBB
                 // are rejected.
-                if (string.IsNullOrEmpty(txt) || txt.Length != 7 || txt[0] != '#' || !txt.All("#0123456789abcdefABCDEF".Contains))
+                if (string.IsNullOrEmpty(txt) || txt.Length != 7 || txt[0] != '#' || !txt.Substring(1).All("0123456789abcdefABCDEF".Contains))
                 {
                     Snackbar.Make(baseLayout, Resource.String.Dialog_Wrong_HEX, Snackbar.LengthShort).Show();
                     return;

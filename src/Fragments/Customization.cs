@@ -127,8 +127,8 @@ namespace myDepartures.Fragments
 
             ColorFilterHelper.SetColorFilter(titleBackground.Drawable, WidgetTitleColorCurrent);
             ColorFilterHelper.SetColorFilter(widgetBackground.Drawable, WidgetBackgroundColorCurrent);
-            ColorFilterHelper.SetColorFilter(lineIdentifier1.Drawable, WidgetLineIdentifierColorCurrent);
-            ColorFilterHelper.SetColorFilter(lineIdentifier2.Drawable, WidgetLineIdentifierColorCurrent);
+            // The line labels follow the override switch, as when it is flipped.
+            IdentifierColorFragment_PreferenceChanged("OverrideIdentifierColor", DataStoreHelper.LoadValueBool("OverrideIdentifierColor", false));
             ColorFilterHelper.SetColorFilter(icon1.Drawable, WidgetForegroundColorCurrent);
             ColorFilterHelper.SetColorFilter(icon2.Drawable, WidgetForegroundColorCurrent);
             lineName1.SetTextColor(WidgetForegroundColorCurrent);

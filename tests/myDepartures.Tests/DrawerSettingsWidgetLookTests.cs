@@ -185,17 +185,21 @@ namespace myDepartures.Tests
             }
         }
 
-        // Job 21: the swatches show their colours; a palette colour and a typed hex are stored and
-        // shown on the preview; the title opacity and the line-identifier override follow.
+        // Job 21: the swatches show their colours; a palette colour (kept while the app is away)
+        // and a typed hex are stored and shown on the preview; the title opacity and the
+        // line-identifier override follow, the labels taking the app's colour while it is off.
         [Fact]
         public void WidgetLookTakesPaletteHexOpacityAndIdentifierColour()
         {
             using var phone = lab.MainPage("en-GB");
             Drawer(phone, "nav_Customization");
             phone.Do("button negative");
+            Assert.Contains("#identifier1 (line_identifier_background) tint #FFD32F2F", phone.Screen());
             phone.Tap("primaryColor");
             Assert.Contains("ImageView #colorImage (color_swatch) tint #FF03DAC5", phone.Screen());
             phone.Tap("colorPalete", 6);
+            phone.Do("widgets");
+            phone.Do("launch");
             phone.Do("button positive");
             Assert.Contains("#titleBackground (widget_title_background) tint #FFD50000", phone.Screen());
             Assert.Equal(unchecked((int)0xFFD50000), Pref(phone, "WidgetTitleBackgroundColor")[1].GetInt32());
@@ -213,8 +217,8 @@ namespace myDepartures.Tests
             Assert.Contains("#identifier1 (line_identifier_background) tint #FF03DAC5", phone.Screen());
         }
 
-        // A bad hex gives its message and leaves the colour as it was; so does Cancel, on every
-        // colour button.
+        // A bad hex gives its message and leaves the colour as it was; so do Cancel and Back, on
+        // every colour button.
         [Fact]
         public void BadHexGivesItsMessageAndKeepsTheColour()
         {
@@ -223,7 +227,7 @@ namespace myDepartures.Tests
             phone.Do("button negative");
             var before = Pref(phone, "WidgetTitleBackgroundColor")[1].GetInt32();
             phone.Tap("primaryColor");
-            foreach (var bad in new[] { "#12zz45", "#80123456" })
+            foreach (var bad in new[] { "#12zz45", "#80123456", "#12#456" })
             {
                 phone.Type("txtColorHex", bad);
                 phone.Tap("baseLayoutColor");
@@ -235,6 +239,10 @@ namespace myDepartures.Tests
             var background = Pref(phone, "WidgetBackgroundColor")[1].GetInt32();
             phone.Tap("backgroundColor");
             phone.Do("button negative");
+            Assert.Equal(background, Pref(phone, "WidgetBackgroundColor")[1].GetInt32());
+            phone.Tap("backgroundColor");
+            phone.Tap("colorPalete", 6);
+            phone.Do("back");
             Assert.Equal(background, Pref(phone, "WidgetBackgroundColor")[1].GetInt32());
         }
     }
