@@ -55,6 +55,7 @@ namespace myDepartures
         private AdView adView;
         private GDPRHelper_ConsentSDK gdprHelper_ConsentSDK;
         private bool buyPremiumFlag = false;
+        private EventHandler consentInfoUpdated;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -116,7 +117,7 @@ namespace myDepartures
             base.OnConfigurationChanged(newConfig);
             if (Vm.Premium_noAds == PurchaseState.FreeTrial && Vm.Premium_noAds == PurchaseState.FreeTrial)
             {
-                LoadBanner();
+                LoadBanner(true);
             }
         }
 
@@ -273,10 +274,10 @@ namespace myDepartures
                     else if (gdprHelper_ConsentSDK.UserConsentStatus == ConsentStatus.Unknown ||
                              gdprHelper_ConsentSDK.UserConsentStatus == ConsentStatus.RequestLocationInEeaOrUnknown)
                     {
-                        // A new handler is attached on every resume that reaches this branch, and
-                        // none is ever removed, so earlier handlers also run when consent info
-                        // arrives.
-                        gdprHelper_ConsentSDK.ConsentInfoUpdated += (object sender, System.EventArgs e) =>
+                        // The handler of an earlier resume is removed first, so consent info that
+                        // arrives once runs one handler.
+                        gdprHelper_ConsentSDK.ConsentInfoUpdated -= consentInfoUpdated;
+                        gdprHelper_ConsentSDK.ConsentInfoUpdated += consentInfoUpdated = (object sender, System.EventArgs e) =>
                         {
                             // When consent is still unresolved for a user who may be in the EEA,
                             // the no-ads purchase is offered instead of loading a banner. The flag
@@ -301,6 +302,7 @@ namespace myDepartures
                 else
                 {
                     adView?.Destroy();
+                    adView = null;
                     ad_view_container.RemoveAllViews();
                 }
 

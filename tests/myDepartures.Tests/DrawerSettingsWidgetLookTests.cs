@@ -81,6 +81,29 @@ namespace myDepartures.Tests
             }
         }
 
+        // A store that cannot be reached takes the banner away; when it answers again the non-buyer
+        // gets the banner back.
+        [Fact]
+        public void BannerComesBackWhenTheStoreAnswersAgain()
+        {
+            using var phone = lab.MainPage("en-GB");
+            InAppBillingImplementation.StoreAvailable = false;
+            try
+            {
+                phone.Do("widgets");
+                phone.Do("launch");
+                Assert.DoesNotContain("AdView", phone.Screen());
+                InAppBillingImplementation.StoreAvailable = true;
+                phone.Do("widgets");
+                phone.Do("launch");
+                Assert.Contains("AdView (ad banner)", phone.Screen());
+            }
+            finally
+            {
+                InAppBillingImplementation.StoreAvailable = true;
+            }
+        }
+
         // Job 15: in the EEA the consent form comes first; the choice is stored as the status the
         // main page and the near-to-me screen test, and both show the banner.
         [Fact]
@@ -101,15 +124,19 @@ namespace myDepartures.Tests
             Assert.Contains("AdView (ad banner)", screen);
         }
 
-        // Ad-free is stored as the status that offers the purchase, and the form comes back at the
-        // next start; non-personalised is stored and gets the banner, on the near-to-me screen too.
+        // Ad-free is stored as the status that offers the purchase (once, though the page resumed
+        // while the form was open), and the form comes back at the next start; non-personalised is
+        // stored and gets the banner, on the near-to-me screen too.
         [Fact]
         public void AdFreeLeadsToThePurchaseOfferAndIsAskedAgain()
         {
             using var phone = lab.MainPage("de-DE");
+            phone.Do("widgets");
+            phone.Do("launch");
+            phone.Wait();
             phone.Do("button neutral");
             phone.Wait();
-            Assert.Contains("toast \"" + phone.AppString("inAppBilling_PurchaseError"), phone.Screen());
+            Assert.Single(phone.Screen().Split('\n'), x => x.StartsWith("toast \"" + phone.AppString("inAppBilling_PurchaseError")));
             Assert.Equal(3, Pref(phone, "UserConsentStatus")[1].GetInt32());
             phone.Restart();
             Assert.Contains("dialog: consent form", phone.Screen());
