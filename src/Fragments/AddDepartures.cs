@@ -43,6 +43,7 @@ namespace myDepartures.Fragments
         private TextInputLayout helpInput_layout;
         private TextInputEditText help_txtBox;
         private int helpStep;
+        private EventHandler helpClick;
         private StationAdapter adapter;
 
         public MainViewModel Vm => App.Locator.MainVM;
@@ -70,6 +71,11 @@ namespace myDepartures.Fragments
             // reflects TmpWidgetData as it was when the view was created.
             adapter = new StationAdapter(Activity, (Vm.TmpWidgetData as WidgetDeparturesData).Stations, stationsList);
             stationsList.SetAdapter(adapter);
+
+            // SetCommand runs ApiCallCommand on the same Click event as Search_btn_Click, so one
+            // tap both hides the keyboard and starts the search. It cannot be unhooked, so it is
+            // set once for each view rather than on each resume.
+            search_btn.SetCommand("Click", Vm.ApiCallCommand);
 
             return view;
         }
@@ -125,11 +131,11 @@ namespace myDepartures.Fragments
                     helpStep++;
                 };
 
-                h.PostDelayed(myAction, 500);
+                if (helpStep == 0)
+                    h.PostDelayed(myAction, 500);
 
-                // This is a lambda subscription, so it cannot be removed in OnPause. Each resume
-                // before the wizard is completed adds another handler.
-                next_btn.Click += (object sender, EventArgs e) => { myAction(); };
+                // Kept in a field and removed in OnPause, so each resume adds the one handler.
+                next_btn.Click += helpClick = (object sender, EventArgs e) => { myAction(); };
             }
 
             base.OnResume();
@@ -184,6 +190,7 @@ namespace myDepartures.Fragments
 
             Vm.ConnectionsUpdated -= Vm_ConnectionsUpdated;
             iconClickListener.OnClickEvent -= IconClickListener_OnClickEvent;
+            next_btn.Click -= helpClick;
 
             SoftKeyboardHelper.HideSoftKeyboard(Activity);
 
@@ -237,10 +244,6 @@ namespace myDepartures.Fragments
                 });
 
             bindings.Add(b1);
-
-            // SetCommand runs ApiCallCommand on the same Click event as Search_btn_Click, so one
-            // tap both hides the keyboard and starts the search.
-            search_btn.SetCommand("Click", Vm.ApiCallCommand);
         }
 
         private void Search_btn_Click(object sender, EventArgs e)

@@ -47,6 +47,7 @@ namespace myDepartures.Fragments
         public MainViewModel Vm => App.Locator.MainVM;
         private RouteAdapter adapter;
         private int helpStep;
+        private EventHandler helpClick;
         
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
@@ -78,6 +79,9 @@ namespace myDepartures.Fragments
             // other type makes the cast yield null.
             adapter = new RouteAdapter(Activity, (Vm.TmpWidgetData as WidgetRouteData).Routes);
             routeList.SetAdapter(adapter);
+            // The command cannot be unhooked, so it is set once for each view rather than on each
+            // resume.
+            search_btn.SetCommand("Click", Vm.ApiCallCommand);
 
             return view;
         }
@@ -137,11 +141,11 @@ namespace myDepartures.Fragments
                     }
                     helpStep += 1;
                 };
-                handler.PostDelayed(myAction, 500);
+                if (helpStep == 0)
+                    handler.PostDelayed(myAction, 500);
 
-                // Subscribed again on every resume while the flag is unset, so after several
-                // resumes one press runs several steps.
-                help_btn.Click += delegate (object sender, EventArgs e)
+                // Kept in a field and removed in OnPause, so each resume adds the one handler.
+                help_btn.Click += helpClick = delegate (object sender, EventArgs e)
                 {
                     myAction();
                 };
@@ -223,6 +227,7 @@ namespace myDepartures.Fragments
             Vm.ConnectionsUpdated -= Vm_ConnectionsUpdated;
             departureClickListener.OnClickEvent -= DepartureIconClickListener_OnClickEvent;
             arrivalClickListener.OnClickEvent -= ArrivalIconClickListener_OnClickEvent;
+            help_btn.Click -= helpClick;
 
             SoftKeyboardHelper.HideSoftKeyboard(Activity);
             base.OnPause();
@@ -230,7 +235,7 @@ namespace myDepartures.Fragments
         
         /// <summary>
         /// The two-way bindings keep both search strings in the view model. The button's command
-        /// starts the search, and its Click handler only hides the keyboard.
+        /// (set in OnCreateView) starts the search, and its Click handler only hides the keyboard.
         /// </summary>
         private void attachBinding()
         {
@@ -240,7 +245,6 @@ namespace myDepartures.Fragments
 
             bindings.Add(this.SetBinding(() => Vm.TmpWidgetData.SearchStringDeparture, () => departure_txtBox.Text, BindingMode.TwoWay));
             bindings.Add(this.SetBinding(() => Vm.TmpWidgetData.SearchStringArrival, () => arrival_txtBox.Text, BindingMode.TwoWay));
-            search_btn.SetCommand("Click", Vm.ApiCallCommand);
         }
 
         private void Search_btn_Click(object sender, EventArgs e)
@@ -250,9 +254,8 @@ namespace myDepartures.Fragments
 
         private void TxtBox_TextChanged(object sender, Android.Text.TextChangedEventArgs e)
         {
-            // Follows whichever field changed last, so clearing one field disables search even
-            // when the other still holds text.
-            search_btn.Enabled = !String.IsNullOrEmpty(e.Text?.ToString());
+            // A route needs both stops, so search is enabled only while both fields hold text.
+            search_btn.Enabled = !String.IsNullOrEmpty(departure_txtBox.Text) && !String.IsNullOrEmpty(arrival_txtBox.Text);
         }
 
         private void detachBinding()

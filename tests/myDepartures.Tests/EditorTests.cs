@@ -29,6 +29,18 @@ namespace myDepartures.Tests
         // The part of the screen from the line holding text on.
         private static string From(string screen, string text) => screen.Substring(screen.IndexOf(text, StringComparison.Ordinal));
 
+        // With the network off, after home and the launcher icon, one tap on Search gives one
+        // message.
+        private static void OneTapSearchesOnceAfterTheAppWasAway(Android.Phone.Phone phone)
+        {
+            phone.Do("network off");
+            phone.Do("widgets");
+            phone.Do("launch");
+            phone.Tap("search_btn");
+            phone.Wait();
+            Assert.Single(phone.Screen().Split('\n'), x => x.StartsWith("snackbar \"No internet connection."));
+        }
+
         // Job 16: a place name, Search, a station and one of its lines ticked; Back saves the board
         // and fetches its first departures.
         [Fact]
@@ -49,7 +61,8 @@ namespace myDepartures.Tests
         }
 
         // Job 16's checked mistakes and its help: Search is disabled on a cleared box, an unknown
-        // place and no network give their messages; the help shows its three steps once.
+        // place and no network give their messages (once a tap, after the app was away); the help
+        // shows its three steps once.
         [Fact]
         public void DeparturesEditorMistakesAndHelp()
         {
@@ -65,10 +78,7 @@ namespace myDepartures.Tests
             phone.Tap("search_btn");
             phone.Wait();
             Assert.Contains("snackbar \"No place found with that name.", phone.Screen());
-            phone.Do("network off");
-            phone.Tap("search_btn");
-            phone.Wait();
-            Assert.Contains("snackbar \"No internet connection.", phone.Screen());
+            OneTapSearchesOnceAfterTheAppWasAway(phone);
             phone.Type("departure_txtBox", "");
             Assert.Contains("MaterialButton #search_btn \"Search\" disabled", phone.Screen());
 
@@ -125,6 +135,23 @@ namespace myDepartures.Tests
             phone.Do("back");
             phone.Wait();
             Assert.Equal(3, phone.Screen().Split('\n').Count(x => x.Contains("CardView #constraintLayout")));
+        }
+
+        // Job 18's Search needs both stops, and one tap searches once, also after the app was away.
+        [Fact]
+        public void RouteSearchNeedsBothStopsAndRunsOncePerTap()
+        {
+            using var phone = lab.MainPage();
+            PhoneLab.Drawer(phone, "nav_AddRoute");
+            phone.Type("departureStop_txtBox", "British Library");
+            Assert.Contains("MaterialButton #search_btn \"Search\" disabled", phone.Screen());
+            phone.Type("arrivalStop_txtBox", "Big Ben");
+            Assert.Contains("MaterialButton #search_btn \"Search\"\n", phone.Screen());
+            phone.Type("departureStop_txtBox", "");
+            Assert.Contains("MaterialButton #search_btn \"Search\" disabled", phone.Screen());
+
+            phone.Type("departureStop_txtBox", "British Library");
+            OneTapSearchesOnceAfterTheAppWasAway(phone);
         }
 
         // Editing a board through long-press and Edit changes that board, not a copy.
