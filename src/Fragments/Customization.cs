@@ -328,8 +328,7 @@ namespace myDepartures.Fragments
         #region Interface Functions
         public override void OnDestroyView()
         {
-            // base.OnDestroy is called from OnDestroyView.
-            base.OnDestroy();
+            base.OnDestroyView();
             myInterface?.unlockDrawer();
         }
         #endregion

@@ -138,7 +138,7 @@ namespace myDepartures.Fragments
 
         public override void OnDestroyView()
         {
-            base.OnDestroy();
+            base.OnDestroyView();
             myInterface?.unlockDrawer();
         }
 

@@ -283,7 +283,7 @@ namespace myDepartures.Fragments
 
         public override void OnDestroyView()
         {
-            base.OnDestroy();
+            base.OnDestroyView();
         }
 
         /// <summary>

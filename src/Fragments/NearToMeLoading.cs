@@ -143,7 +143,7 @@ namespace myDepartures.Fragments
 
         public override void OnDestroyView()
         {
-            base.OnDestroy();
+            base.OnDestroyView();
         }
     }
 }

@@ -56,7 +56,7 @@ namespace myDepartures.Fragments
 
         public override void OnDestroyView()
         {
-            base.OnDestroy();
+            base.OnDestroyView();
         }
     }
 }

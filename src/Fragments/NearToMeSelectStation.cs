@@ -106,7 +106,7 @@ namespace myDepartures.Fragments
 
         public override void OnDestroyView()
         {
-            base.OnDestroy();
+            base.OnDestroyView();
         }
 
     }

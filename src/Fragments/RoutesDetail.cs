@@ -125,7 +125,7 @@ namespace myDepartures.Fragments
 
         public override void OnDestroyView()
         {
-            base.OnDestroy();
+            base.OnDestroyView();
             myInterface?.unlockDrawer();
         }
 
