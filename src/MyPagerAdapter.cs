@@ -5,16 +5,10 @@ using myDepartures.Fragments;
 namespace myDepartures
 {
 	/// <summary>
-	/// Five fixed intro slides built once per adapter and handed out by position.
+	/// Five fixed intro slides, a new fragment each time the pager asks for a position.
 	/// </summary>
 	public class MyPagerAdapter : FragmentStateAdapter
 	{
-		private Fragment welcomeSlide1 = WelcomeSlide1.NewInstance("fragment 1");
-		private Fragment welcomeSlide2 = WelcomeSlide2.NewInstance("fragment 2");
-		private Fragment welcomeSlide3 = WelcomeSlide3.NewInstance("fragment 3");
-		private Fragment welcomeSlide4 = WelcomeSlide4.NewInstance("fragment 4");
-		private Fragment welcomeSlide5 = WelcomeSlide5.NewInstance("fragment 5");
-
         public MyPagerAdapter(FragmentActivity fa)
             : base(fa)
         {
@@ -25,19 +19,19 @@ namespace myDepartures
             switch (p0)
             {
                 case 0:
-                    return welcomeSlide1;
+                    return WelcomeSlide1.NewInstance("fragment 1");
 
                 case 1:
-                    return welcomeSlide2;
+                    return WelcomeSlide2.NewInstance("fragment 2");
 
                 case 2:
-                    return welcomeSlide3;
+                    return WelcomeSlide3.NewInstance("fragment 3");
 
                 case 3:
-                    return welcomeSlide4;
+                    return WelcomeSlide4.NewInstance("fragment 4");
 
                 case 4:
-                    return welcomeSlide5;
+                    return WelcomeSlide5.NewInstance("fragment 5");
 
                 // Not reached while ItemCount is 5; it returns a fresh first slide instead of
                 // throwing.

@@ -91,12 +91,9 @@ namespace myDepartures.Fragments
                 userData.ToList().ForEach(x => tmpCollection.Add(x));
             }
 
-            // When the reload is empty, no refresh is sent, so rows from an earlier load can stay
+            // Refreshed even when the reload is empty, so rows from an earlier load do not stay
             // on screen.
-            if (tmpCollection.Count > 0)
-            {
-                adapter.NotifyDataSetChanged();
-            }
+            adapter.NotifyDataSetChanged();
 
             adapter.ItemClick += Adapter_ItemClick;
             add_btn.Click += Add_btn_Click;
