@@ -81,6 +81,29 @@ namespace myDepartures.Tests
             }
         }
 
+        // A store that cannot be reached takes the banner away; when it answers again the non-buyer
+        // gets the banner back.
+        [Fact]
+        public void BannerComesBackWhenTheStoreAnswersAgain()
+        {
+            using var phone = lab.MainPage("en-GB");
+            InAppBillingImplementation.StoreAvailable = false;
+            try
+            {
+                phone.Do("widgets");
+                phone.Do("launch");
+                Assert.DoesNotContain("AdView", phone.Screen());
+                InAppBillingImplementation.StoreAvailable = true;
+                phone.Do("widgets");
+                phone.Do("launch");
+                Assert.Contains("AdView (ad banner)", phone.Screen());
+            }
+            finally
+            {
+                InAppBillingImplementation.StoreAvailable = true;
+            }
+        }
+
         // Job 15: in the EEA the consent form comes first; the choice is stored as the status the
         // main page and the near-to-me screen test, and both show the banner.
         [Fact]
@@ -101,15 +124,19 @@ namespace myDepartures.Tests
             Assert.Contains("AdView (ad banner)", screen);
         }
 
-        // Ad-free is stored as the status that offers the purchase, and the form comes back at the
-        // next start; non-personalised is stored and gets the banner, on the near-to-me screen too.
+        // Ad-free is stored as the status that offers the purchase (once, though the page resumed
+        // while the form was open), and the form comes back at the next start; non-personalised is
+        // stored and gets the banner, on the near-to-me screen too.
         [Fact]
         public void AdFreeLeadsToThePurchaseOfferAndIsAskedAgain()
         {
             using var phone = lab.MainPage("de-DE");
+            phone.Do("widgets");
+            phone.Do("launch");
+            phone.Wait();
             phone.Do("button neutral");
             phone.Wait();
-            Assert.Contains("toast \"" + phone.AppString("inAppBilling_PurchaseError"), phone.Screen());
+            Assert.Single(phone.Screen().Split('\n'), x => x.StartsWith("toast \"" + phone.AppString("inAppBilling_PurchaseError")));
             Assert.Equal(3, Pref(phone, "UserConsentStatus")[1].GetInt32());
             phone.Restart();
             Assert.Contains("dialog: consent form", phone.Screen());
@@ -185,17 +212,21 @@ namespace myDepartures.Tests
             }
         }
 
-        // Job 21: the swatches show their colours; a palette colour and a typed hex are stored and
-        // shown on the preview; the title opacity and the line-identifier override follow.
+        // Job 21: the swatches show their colours; a palette colour (kept while the app is away)
+        // and a typed hex are stored and shown on the preview; the title opacity and the
+        // line-identifier override follow, the labels taking the app's colour while it is off.
         [Fact]
         public void WidgetLookTakesPaletteHexOpacityAndIdentifierColour()
         {
             using var phone = lab.MainPage("en-GB");
             Drawer(phone, "nav_Customization");
             phone.Do("button negative");
+            Assert.Contains("#identifier1 (line_identifier_background) tint #FFD32F2F", phone.Screen());
             phone.Tap("primaryColor");
             Assert.Contains("ImageView #colorImage (color_swatch) tint #FF03DAC5", phone.Screen());
             phone.Tap("colorPalete", 6);
+            phone.Do("widgets");
+            phone.Do("launch");
             phone.Do("button positive");
             Assert.Contains("#titleBackground (widget_title_background) tint #FFD50000", phone.Screen());
             Assert.Equal(unchecked((int)0xFFD50000), Pref(phone, "WidgetTitleBackgroundColor")[1].GetInt32());
@@ -213,8 +244,8 @@ namespace myDepartures.Tests
             Assert.Contains("#identifier1 (line_identifier_background) tint #FF03DAC5", phone.Screen());
         }
 
-        // A bad hex gives its message and leaves the colour as it was; so does Cancel, on every
-        // colour button.
+        // A bad hex gives its message and leaves the colour as it was; so do Cancel and Back, on
+        // every colour button.
         [Fact]
         public void BadHexGivesItsMessageAndKeepsTheColour()
         {
@@ -223,7 +254,7 @@ namespace myDepartures.Tests
             phone.Do("button negative");
             var before = Pref(phone, "WidgetTitleBackgroundColor")[1].GetInt32();
             phone.Tap("primaryColor");
-            foreach (var bad in new[] { "#12zz45", "#80123456" })
+            foreach (var bad in new[] { "#12zz45", "#80123456", "#12#456" })
             {
                 phone.Type("txtColorHex", bad);
                 phone.Tap("baseLayoutColor");
@@ -235,6 +266,10 @@ namespace myDepartures.Tests
             var background = Pref(phone, "WidgetBackgroundColor")[1].GetInt32();
             phone.Tap("backgroundColor");
             phone.Do("button negative");
+            Assert.Equal(background, Pref(phone, "WidgetBackgroundColor")[1].GetInt32());
+            phone.Tap("backgroundColor");
+            phone.Tap("colorPalete", 6);
+            phone.Do("back");
             Assert.Equal(background, Pref(phone, "WidgetBackgroundColor")[1].GetInt32());
         }
     }
