@@ -84,6 +84,7 @@ namespace myDepartures
                 else
                 {
                     adView?.Destroy();
+                    adView = null;
                     ad_view_container.RemoveAllViews();
                 }
             }

@@ -82,26 +82,36 @@ namespace myDepartures.Tests
         }
 
         // A store that cannot be reached takes the banner away; when it answers again the non-buyer
-        // gets the banner back.
+        // gets the banner back, on the main page and on the near-to-me screen.
         [Fact]
         public void BannerComesBackWhenTheStoreAnswersAgain()
         {
             using var phone = lab.MainPage("en-GB");
-            InAppBillingImplementation.StoreAvailable = false;
             try
             {
-                phone.Do("widgets");
-                phone.Do("launch");
-                Assert.DoesNotContain("AdView", phone.Screen());
-                InAppBillingImplementation.StoreAvailable = true;
-                phone.Do("widgets");
-                phone.Do("launch");
-                Assert.Contains("AdView (ad banner)", phone.Screen());
+                StoreGoesAndComesBack(phone);
+                phone.Do("shortcut nearToMe");
+                phone.Do("button positive");
+                phone.Do("button positive");
+                phone.Wait();
+                StoreGoesAndComesBack(phone);
             }
             finally
             {
                 InAppBillingImplementation.StoreAvailable = true;
             }
+        }
+
+        private static void StoreGoesAndComesBack(Android.Phone.Phone phone)
+        {
+            InAppBillingImplementation.StoreAvailable = false;
+            phone.Do("widgets");
+            phone.Do("launch");
+            Assert.DoesNotContain("AdView", phone.Screen());
+            InAppBillingImplementation.StoreAvailable = true;
+            phone.Do("widgets");
+            phone.Do("launch");
+            Assert.Contains("AdView (ad banner)", phone.Screen());
         }
 
         // Job 15: in the EEA the consent form comes first; the choice is stored as the status the
