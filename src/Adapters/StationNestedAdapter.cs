@@ -104,6 +104,9 @@ namespace myDepartures.Adapters
                 case TransitModesSimple.train:
                     holder.Icon.SetImageDrawable(ContextCompat.GetDrawable(context, Resource.Drawable.icons8_train_64));
                     break;
+                default:
+                    holder.Icon.SetImageDrawable(null);
+                    break;
             }
 
             // Non-clickable lists hide the checkbox and show every line at full opacity; clickable

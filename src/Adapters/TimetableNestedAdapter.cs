@@ -103,8 +103,7 @@ namespace myDepartures.Adapters
                 holder.Delay.Visibility = ViewStates.Gone;
 
             // The Tag holds the same localized string that NearToMeDepartures compares against, so
-            // a tapped icon can be turned back into a mode; other modes keep the recycled row's
-            // icon and tag.
+            // a tapped icon can be turned back into a mode; other modes have no icon and no tag.
             switch (departure.Transport.SimpleMode)
             {
                 case TransitModesSimple.bus:
@@ -122,6 +121,10 @@ namespace myDepartures.Adapters
                 case TransitModesSimple.train:
                     holder.Icon.SetImageDrawable(ContextCompat.GetDrawable(context, Resource.Drawable.icons8_train_64));
                     holder.Icon.Tag = context.Resources.GetString(Resource.String.train);
+                    break;
+                default:
+                    holder.Icon.SetImageDrawable(null);
+                    holder.Icon.Tag = null;
                     break;
             }
         }
