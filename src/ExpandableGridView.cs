@@ -42,7 +42,7 @@ namespace myDepartures
             {
                 // AT_MOST with the largest size a measure spec can carry lets the grid lay out all
                 // of its rows.
-                int expandSpec = MeasureSpec.MakeMeasureSpec(16777215,
+                int expandSpec = MeasureSpec.MakeMeasureSpec(MeasuredSizeMask,
                         MeasureSpecMode.AtMost);
                 base.OnMeasure(widthMeasureSpec, expandSpec);
 

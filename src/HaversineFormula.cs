@@ -18,7 +18,7 @@ namespace myDepartures
             double a = Math.Sin(dLat / 2) * Math.Sin(dLat / 2) + Math.Sin(dLon / 2) * Math.Sin(dLon / 2) * Math.Cos(lat1) * Math.Cos(lat2);
             double c = 2 * Math.Asin(Math.Sqrt(a));
 
-            return R * 2 * Math.Asin(Math.Sqrt(a));
+            return R * c;
         }
 
         // Convert to Radians.

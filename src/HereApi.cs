@@ -90,7 +90,7 @@ namespace myDepartures
                         if (!response.IsSuccessStatusCode)
                         {
                             // For debuging
-                            if ((int)response.StatusCode == 401)
+                            if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                             {
                                 // A 401 clears the stored token and sets its expiry to 0. Code
                                 // reading these values can then treat the token as missing and

@@ -69,7 +69,7 @@ namespace myDepartures
         {
             try
             {
-                BaseLayout.SetCardBackgroundColor((int)color);
+                BaseLayout.SetCardBackgroundColor(color);
 
                 //контрастний текст на фоні color:
                 Color ContrastColor = (color.R + color.B + color.G) / 3 > 128 ? Android.Graphics.Color.Black : Android.Graphics.Color.White;

@@ -532,7 +532,7 @@ namespace myDepartures
         
         private void Vm_UserErrorMessage(Exception ex)
         {
-            Google.Android.Material.Snackbar.Snackbar.Make(drawer, ex.Message, 0).Show();
+            Google.Android.Material.Snackbar.Snackbar.Make(drawer, ex.Message, Google.Android.Material.Snackbar.Snackbar.LengthLong).Show();
         }
 
         private void LoadBanner(bool ForceRequest = false)

@@ -99,7 +99,7 @@ namespace myDepartures
 
         private void NearToMeVM_UserErrorMessage(Exception ex)
         {
-            Google.Android.Material.Snackbar.Snackbar.Make(ad_view_container, ex.Message, 0).Show();
+            Google.Android.Material.Snackbar.Snackbar.Make(ad_view_container, ex.Message, Google.Android.Material.Snackbar.Snackbar.LengthLong).Show();
         }
 
         public override bool OnSupportNavigateUp()
@@ -167,7 +167,7 @@ namespace myDepartures
 
                     AdRequest adRequestBuilder;
 
-                    if (gdprHelper_ConsentSDK.UserConsentStatus != 2)
+                    if (gdprHelper_ConsentSDK.UserConsentStatus != Model.ConsentStatus.Obtained)
                     {
                         AdColonyAppOptions appOptions = AdColonyMediationAdapter.AppOptions;
                         appOptions.SetGDPRRequired(true);

@@ -120,7 +120,7 @@ namespace myDepartures
                     if (DataStoreHelper.LoadValueBool("OverrideIdentifierColor", false))
                     {
                         Android.Graphics.Color colorLigne = new Android.Graphics.Color(DataStoreHelper.LoadValueInt("WidgetLineIdentifierColor", 0));
-                        remoteView.SetInt(ligneIdentifierId, "setColorFilter", (int)colorLigne);
+                        remoteView.SetInt(ligneIdentifierId, "setColorFilter", colorLigne);
 
                         // Brightness is the plain RGB average. For example, (200,200,50) gives
                         // 150, which is over 128, so the text is black.
@@ -136,7 +136,7 @@ namespace myDepartures
                         if (!String.IsNullOrEmpty(item.SectionsTransitOnly[i].Transport.Color) && item.SectionsTransitOnly[i].Transport.Color.Length == 7 && item.SectionsTransitOnly[i].Transport.Color.First<char>() == '#')
                         {
                             Android.Graphics.Color colorLigne = Android.Graphics.Color.ParseColor(item.SectionsTransitOnly[i].Transport.Color);
-                            remoteView.SetInt(ligneIdentifierId, "setColorFilter", (int)colorLigne);
+                            remoteView.SetInt(ligneIdentifierId, "setColorFilter", colorLigne);
 
                             Android.Graphics.Color color = ((colorLigne.R + colorLigne.B + colorLigne.G) / 3 > 128) ? Color.Black : Color.White;
                             remoteView.SetTextColor(shortNameId, color);
@@ -146,7 +146,7 @@ namespace myDepartures
                         if (needDefault)
                         {
                             Android.Graphics.Color colorLigne = new Android.Graphics.Color(ContextCompat.GetColor(Application.Context, Resource.Color.rectangle));
-                            remoteView.SetInt(ligneIdentifierId, "setColorFilter", (int)colorLigne);
+                            remoteView.SetInt(ligneIdentifierId, "setColorFilter", colorLigne);
                             remoteView.SetTextColor(shortNameId, Android.Graphics.Color.White);
                         }
                     }

@@ -113,7 +113,7 @@ namespace myDepartures
             try
             {
                 Android.Graphics.Color colorForeground = new Android.Graphics.Color(DataStoreHelper.LoadValueInt("WidgetForegroundColor", 0));
-                remoteView.SetInt(Resource.Id.iconImageView, "setColorFilter", (int)colorForeground);
+                remoteView.SetInt(Resource.Id.iconImageView, "setColorFilter", colorForeground);
                 remoteView.SetTextColor(Resource.Id.textViewHeadsign, colorForeground);
                 remoteView.SetTextColor(Resource.Id.timeTextView, colorForeground);
 
@@ -121,7 +121,7 @@ namespace myDepartures
                 if (DataStoreHelper.LoadValueBool("OverrideIdentifierColor", false))
                 {
                     Android.Graphics.Color colorLigne = new Android.Graphics.Color(DataStoreHelper.LoadValueInt("WidgetLineIdentifierColor", 0));
-                    remoteView.SetInt(Resource.Id.ligneIdentifier, "setColorFilter", (int)colorLigne);
+                    remoteView.SetInt(Resource.Id.ligneIdentifier, "setColorFilter", colorLigne);
 
                     // This uses the same brightness rule as the routes widget: text is black when
                     // the RGB average is over 128, otherwise white.
@@ -137,7 +137,7 @@ namespace myDepartures
                     if (!String.IsNullOrEmpty(item.Transport.Color) && item.Transport.Color.Length == 7 && item.Transport.Color.First<char>() == '#')
                     {
                         Android.Graphics.Color colorLigne = Android.Graphics.Color.ParseColor(item.Transport.Color);
-                        remoteView.SetInt(Resource.Id.ligneIdentifier, "setColorFilter", (int)colorLigne);
+                        remoteView.SetInt(Resource.Id.ligneIdentifier, "setColorFilter", colorLigne);
 
                         Android.Graphics.Color color = ((colorLigne.R + colorLigne.B + colorLigne.G)/3 > 128) ? Color.Black : Color.White;
                         remoteView.SetTextColor(Resource.Id.shortName, color);
@@ -146,7 +146,7 @@ namespace myDepartures
                     if (needDefault)
                     {
                         Android.Graphics.Color colorLigne = new Android.Graphics.Color(ContextCompat.GetColor(Application.Context, Resource.Color.rectangle));
-                        remoteView.SetInt(Resource.Id.ligneIdentifier, "setColorFilter", (int)colorLigne);
+                        remoteView.SetInt(Resource.Id.ligneIdentifier, "setColorFilter", colorLigne);
                         remoteView.SetTextColor(Resource.Id.shortName, Android.Graphics.Color.White);
                     }
                 }

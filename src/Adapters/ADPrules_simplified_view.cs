@@ -104,7 +104,7 @@ namespace myDepartures.Adapters
                     LinearLayout.LayoutParams p = new LinearLayout.LayoutParams(DpToPix.DpToPx(20, context), DpToPix.DpToPx(20, context));
                     p.Gravity = GravityFlags.Center;
                     // SetForegroundGravity is called only on API level 23 and above.
-                    if ((int)Build.VERSION.SdkInt >= 23)
+                    if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
                     {
                         ic.SetForegroundGravity(GravityFlags.Center);
                     }

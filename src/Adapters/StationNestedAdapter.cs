@@ -68,7 +68,7 @@ namespace myDepartures.Adapters
             return new ItemNestedViewHolder(itemView, clickable == true ? OnClick : (Action<int>)null);
         }
 
-        public int SelectedPosition = System.Convert.ToInt32("-1");
+        public int SelectedPosition = -1;
 
         public override void OnBindViewHolder(AndroidX.RecyclerView.Widget.RecyclerView.ViewHolder viewHolder, int position)
         {

@@ -59,7 +59,7 @@ namespace myDepartures.Adapters
         /// <summary>
         /// Starts at -1, meaning nothing is selected.
         /// </summary>
-        public int SelectedPosition = System.Convert.ToInt32("-1");
+        public int SelectedPosition = -1;
 
         public override void OnBindViewHolder(AndroidX.RecyclerView.Widget.RecyclerView.ViewHolder viewHolder, int position)
         {

@@ -172,14 +172,13 @@ namespace myDepartures.Fragments
 
                     if (arg1.Item.ItemId == Resource.Id.actionDelete)
                     {
-                        // One handler serves both dialog buttons. Which == -1 is
-                        // DialogInterface.BUTTON_POSITIVE, so only OK deletes and Cancel does
-                        // nothing.
+                        // One handler serves both dialog buttons, so only OK (the positive button)
+                        // deletes and Cancel does nothing.
                         EventHandler<Android.Content.DialogClickEventArgs> handler = null;
 
                         handler = (_sender, _e) =>
                         {
-                            if (_e?.Which == -1) /*Ok*/
+                            if (_e?.Which == (int)DialogButtonType.Positive)
                             {
                                 Vm.WidgetCollection.RemoveAt(e);
                                 adapter.NotifyDataSetChanged();
@@ -310,9 +309,9 @@ namespace myDepartures.Fragments
 
                 handler = (_sender, _e) =>
                 {
-                    // -1 is the positive (OK) button. Position is the index at swipe time, so it
-                    // assumes the collection was not reordered while the dialog was open.
-                    if (_e?.Which == -1) /*Ok*/
+                    // Only the positive (OK) button deletes. Position is the index at swipe time,
+                    // so it assumes the collection was not reordered while the dialog was open.
+                    if (_e?.Which == (int)DialogButtonType.Positive)
                     {
                         Vm.WidgetCollection.RemoveAt(position);
                         adapter.NotifyDataSetChanged();

@@ -63,7 +63,7 @@ namespace myDepartures.Fragments
 
             // Without fine location permission, the user sees an explanation dialog first and the
             // system prompt opens only after Ok.
-            if (ContextCompat.CheckSelfPermission(this.Activity, Manifest.Permission.AccessFineLocation) != (int)Android.Content.PM.Permission.Granted)
+            if (ContextCompat.CheckSelfPermission(this.Activity, Manifest.Permission.AccessFineLocation) != Android.Content.PM.Permission.Granted)
             {
                 EventHandler<DialogClickEventArgs> okButtonEventHandler = null;
                 okButtonEventHandler = (_sender, _e) =>

@@ -602,7 +602,7 @@ namespace myDepartures.ViewModel {
       // API 23 and later ask the active network for its capabilities. Only cellular, Wi-Fi, Wi-Fi
       // Aware and Ethernet transports count as connected. Older versions rely on
       // ActiveNetworkInfo.IsConnected.
-      if ((int)Build.VERSION.SdkInt >= 23) {
+      if (Build.VERSION.SdkInt >= BuildVersionCodes.M) {
         var activeNetwork = connectivityManager.ActiveNetwork;
         if (activeNetwork == null) {
           return false;//No active connection

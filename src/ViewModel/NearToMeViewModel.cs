@@ -238,7 +238,7 @@ namespace myDepartures.ViewModel
       // API 23 and later inspect the active network's transports. Any cellular, Wi-Fi, Wi-Fi Aware
       // or Ethernet transport counts as connected, whether or not the internet is reachable. Older
       // versions use the deprecated ActiveNetworkInfo.
-      if ((int)Android.OS.Build.VERSION.SdkInt >= 23)
+      if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.M)
       {
         var activeNetwork = connectivityManager.ActiveNetwork;
         if (activeNetwork == null)

@@ -85,6 +85,8 @@ namespace Android.Views
     // tap, long tap, touch or focus move.
     public partial class View : Java.Lang.Object
     {
+        public const int MeasuredSizeMask = 16777215;
+
         IOnClickListener clickListener;
         bool focused;
 
