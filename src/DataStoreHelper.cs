@@ -104,12 +104,8 @@ namespace myDepartures
         /// </summary>
         public static List<string> LoadValueStringSet(string key)
         {
-            List<string> set = new List<string>();
-
             ISharedPreferences prefs = PreferenceManager.GetDefaultSharedPreferences(Application.Context);
-            set = new List<string>(prefs.GetStringSet(key, new List<string>()));
-
-            return set;
+            return new List<string>(prefs.GetStringSet(key, new List<string>()));
         }
 
         /// <summary>

@@ -194,8 +194,7 @@ namespace myDepartures
                     return;
                 }
                 resultColor = Color.ParseColor(txt);
-                var c = new Color(resultColor);
-                ColorFilterHelper.SetColorFilter(colorPreview.Drawable, c);
+                ColorFilterHelper.SetColorFilter(colorPreview.Drawable, new Color(resultColor));
 
                 seekBarRed.Progress = Color.GetRedComponent(resultColor);
                 seekBarGreen.Progress = Color.GetGreenComponent(resultColor);

@@ -86,8 +86,7 @@ namespace myDepartures.Adapters
             View itemView = LayoutInflater.From(parent.Context).
                         Inflate(layoutResource, parent, false);
 
-            var vh = new BoardViewHolder(itemView, OnClick, OnFilterClick, OnSelectAllClick);
-            return vh;
+            return new BoardViewHolder(itemView, OnClick, OnFilterClick, OnSelectAllClick);
         }
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder viewHolder, int position)

@@ -161,15 +161,13 @@ namespace myDepartures.Adapters
             {
                 case (int)WidgetType.Departures:
                     layoutId = Resource.Layout.timetable_widget_card;
-                    View iv = LayoutInflater.From(parent.Context).Inflate(layoutId, parent, false);
-                    DeparturesItemViewHolder viewHolder = new DeparturesItemViewHolder(iv, OnClick, OnLongClick, OnShowNextDeparturesClick);
-                    return viewHolder;
+                    View departuresItemView = LayoutInflater.From(parent.Context).Inflate(layoutId, parent, false);
+                    return new DeparturesItemViewHolder(departuresItemView, OnClick, OnLongClick, OnShowNextDeparturesClick);
 
                 case (int)WidgetType.Route:
                     layoutId = Resource.Layout.route_widget_card;
-                    View iv2 = LayoutInflater.From(parent.Context).Inflate(layoutId, parent, false);
-                    RouteItemViewHolder viewHolder2 = new RouteItemViewHolder(iv2, OnClick, OnLongClick, OnShowNextDeparturesClick);
-                    return viewHolder2;
+                    View routeItemView = LayoutInflater.From(parent.Context).Inflate(layoutId, parent, false);
+                    return new RouteItemViewHolder(routeItemView, OnClick, OnLongClick, OnShowNextDeparturesClick);
 
                 // Returning null for Empty items makes RecyclerView fail, so every item must be
                 // departures or route data.

@@ -215,12 +215,10 @@ namespace myDepartures.Fragments
 
             search_btn.Click += Search_btn_Click;
 
-            Binding b1 = null;
-
             // Two-way sync. A change in the view model rewrites the text box and its error. Typing
             // clears the chosen departure, any previous error, and every arrival field, and hides
             // the results, so an older search result cannot stay paired with new text.
-            b1 = this
+            Binding binding = this
                 .SetBinding(() => Vm.TmpWidgetData.SearchStringDeparture)
                 .WhenSourceChanges(() =>
                 {
@@ -243,7 +241,7 @@ namespace myDepartures.Fragments
                     stationsList.Visibility = ViewStates.Gone;
                 });
 
-            bindings.Add(b1);
+            bindings.Add(binding);
         }
 
         private void Search_btn_Click(object sender, EventArgs e)

@@ -24,9 +24,9 @@ namespace myDepartures.Fragments
         public override Android.Views.View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
 
-            View Ret = inflater.Inflate(Resource.Layout.WelcomeSlide1, null);
-            coverageLink = Ret.FindViewById<TextView>(Resource.Id.coverageLink);
-            return Ret;
+            View view = inflater.Inflate(Resource.Layout.WelcomeSlide1, null);
+            coverageLink = view.FindViewById<TextView>(Resource.Id.coverageLink);
+            return view;
         }
 
         /// <summary>

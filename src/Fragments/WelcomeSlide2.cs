@@ -24,8 +24,7 @@ namespace myDepartures.Fragments
         public override Android.Views.View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
 
-            View Ret = inflater.Inflate(Resource.Layout.WelcomeSlide2, null);
-            return Ret;
+            return inflater.Inflate(Resource.Layout.WelcomeSlide2, null);
         }
 
         /// <summary>

@@ -41,9 +41,7 @@ namespace myDepartures.FragmentsPreference
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            var ret = base.OnCreateView(inflater, container, savedInstanceState);
-
-            return ret;
+            return base.OnCreateView(inflater, container, savedInstanceState);
         }
 
         public override void OnCreatePreferences(Bundle savedInstanceState, string rootKey)

@@ -53,10 +53,7 @@ namespace myDepartures.FragmentsPreference
             // applies when the host is a direct AppCompatActivity subclass.
             myInterface?.lockDrawer();
 
-            var ret = base.OnCreateView(inflater, container, savedInstanceState);
-
-
-            return ret;
+            return base.OnCreateView(inflater, container, savedInstanceState);
         }
 
         public override void OnCreatePreferences(Bundle savedInstanceState, string rootKey)
