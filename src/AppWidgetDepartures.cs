@@ -147,10 +147,10 @@ namespace myDepartures
 
                 DataStoreHelper.SaveValue("DetailPage_ID", id);
 
-                Intent intent1 = new Intent(context, typeof(MainActivity));
-                intent1.AddFlags(ActivityFlags.SingleTop);
+                Intent onClickIntent = new Intent(context, typeof(MainActivity));
+                onClickIntent.AddFlags(ActivityFlags.SingleTop);
 
-                PendingIntent pendingIntent = PendingIntent.GetActivity(context, appWidgetId, intent1, PendingIntentFlags.CancelCurrent);
+                PendingIntent pendingIntent = PendingIntent.GetActivity(context, appWidgetId, onClickIntent, PendingIntentFlags.CancelCurrent);
                 pendingIntent.Send();
             }
 
@@ -205,11 +205,11 @@ namespace myDepartures
             public static string ACTION = "Get transport data";
             private HereApi hereApi = new HereApi();
 
-            protected override void OnHandleWork(Intent p0)
+            protected override void OnHandleWork(Intent intent)
             {
                 var appWidgetManager = AppWidgetManager.GetInstance(Application.Context);
                 var remoteViews = new RemoteViews(Application.Context.PackageName, Resource.Layout.AppWidgetDepartures);
-                int appWidgetId = p0.GetIntExtra("appWidgetId", 0);
+                int appWidgetId = intent.GetIntExtra("appWidgetId", 0);
                 var myConfig = DataStoreHelper.LoadConfig();
                 var data = myConfig.FirstOrDefault(x => x.WidgetID == appWidgetId);
                 if (data == null) return;

@@ -164,11 +164,11 @@ namespace myDepartures
 
             HereApi hereApi = new HereApi();
 
-            protected override void OnHandleWork(Intent p0)
+            protected override void OnHandleWork(Intent intent)
             {
                 var appWidgetManager = AppWidgetManager.GetInstance(Application.Context);
                 var remoteViews = new RemoteViews(Application.Context.PackageName, Resource.Layout.appwidgetroutes_layout);
-                var appWidgetId = p0.GetIntExtra("appWidgetId", 0);
+                var appWidgetId = intent.GetIntExtra("appWidgetId", 0);
 
                 var myConfig = DataStoreHelper.LoadConfig();
                 var data = myConfig.FirstOrDefault(x => x.WidgetID == appWidgetId);

@@ -64,9 +64,9 @@ namespace myDepartures
 
             if (await Microsoft.AppCenter.Crashes.Crashes.HasCrashedInLastSessionAsync())
             {
-                var foo = await Microsoft.AppCenter.Crashes.Crashes.GetLastSessionCrashReportAsync();
-                if (foo != null)
-                    Microsoft.AppCenter.Crashes.Crashes.TrackError(new Exception("Last session crashed: " + foo.StackTrace));
+                var log = await Microsoft.AppCenter.Crashes.Crashes.GetLastSessionCrashReportAsync();
+                if (log != null)
+                    Microsoft.AppCenter.Crashes.Crashes.TrackError(new Exception("Last session crashed: " + log.StackTrace));
             }
         }
 

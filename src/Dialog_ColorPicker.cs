@@ -86,7 +86,7 @@ namespace myDepartures
 
             // Inflate and set the layout for the dialog
             // Pass null as the parent view because its going in the dialog layout
-            AndroidX.AppCompat.App.AlertDialog dismissDialog = new MaterialAlertDialogBuilder(this.Context, Resource.Style.ThemeOverlay_Albevo_MaterialAlertDialog)
+            AndroidX.AppCompat.App.AlertDialog dialog = new MaterialAlertDialogBuilder(this.Context, Resource.Style.ThemeOverlay_Albevo_MaterialAlertDialog)
                 .SetView(view)
                 .SetPositiveButton("Ok", this)
                 .SetNegativeButton(Resource.String.Dialog_Delete_Cancel, this)
@@ -102,9 +102,9 @@ namespace myDepartures
             hexColor = view.FindViewById<AppCompatEditText>(Resource.Id.txtColorHex);
 
             // Forces a choice through Ok or Cancel so the returned colour is intentional.
-            dismissDialog.SetCanceledOnTouchOutside(false);
+            dialog.SetCanceledOnTouchOutside(false);
 
-            return dismissDialog;
+            return dialog;
         }
 
 

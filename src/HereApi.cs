@@ -61,7 +61,7 @@ namespace myDepartures
                 string signatureBaseString = $"POST&{Uri.EscapeDataString(url)}&{sortedParams}";
 
                 // Sign the base string using HMAC-SHA256 with the secret key
-                string oauthSignature = CreateToken(signatureBaseString, Uri.EscapeDataString(oauthSecret) + "&");
+                string oauthSignature = CreateSignature(signatureBaseString, Uri.EscapeDataString(oauthSecret) + "&");
 
                 // Create the Authorization header
                 string authorizationHeader = $"OAuth oauth_consumer_key=\"{oauthAppKey}\"," +
@@ -466,7 +466,7 @@ namespace myDepartures
         /// converted as ASCII, so any non-ASCII character becomes '?' and changes the signature. A
         /// null secret is treated as an empty key.
         /// </summary>
-        private string CreateToken(string message, string secret)
+        private string CreateSignature(string message, string secret)
         {
             secret = secret ?? "";
             var encoding = new ASCIIEncoding();

@@ -144,20 +144,20 @@ namespace myDepartures
                 if ((Vm.TmpWidgetData as WidgetDeparturesData).RequestedTransport?.Count == 0 &&
                     (Vm.TmpWidgetData as WidgetDeparturesData).Stations?.Count > 0)
                 {
-                    EventHandler<DialogClickEventArgs> handler1 = (_sender, _e) =>
+                    EventHandler<DialogClickEventArgs> okHandler = (_sender, _e) =>
                     {
                         base.OnBackPressed();
                     };
 
-                    EventHandler<DialogClickEventArgs> handler2 = (_sender, _e) =>
+                    EventHandler<DialogClickEventArgs> cancelHandler = (_sender, _e) =>
                     {
                     };
 
                     var inputAlert = new Google.Android.Material.Dialog.MaterialAlertDialogBuilder(this, Resource.Style.ThemeOverlay_App_MaterialAlertDialog);
                     inputAlert.SetTitle(Resource.String.AddDeparturesAllDone_Dialog_Title);
                     inputAlert.SetMessage(Resource.String.AddDeparturesAllDone_Dialog_Text);
-                    inputAlert.SetPositiveButton("Ok", handler1);
-                    inputAlert.SetNegativeButton("Cancel", handler2);
+                    inputAlert.SetPositiveButton("Ok", okHandler);
+                    inputAlert.SetNegativeButton("Cancel", cancelHandler);
                     inputAlert.SetIcon(Resource.Drawable.baseline_warning_24);
                     var dialog = inputAlert.Create();
                     dialog.SetCanceledOnTouchOutside(false);//avoid dissmiss on touch outside
@@ -217,9 +217,9 @@ namespace myDepartures
             // The version code is written only in OnPause, so 0 here means the app has never been
             // paused before. Default widget colours and opacities (255 = fully opaque) are seeded
             // once.
-            var FirstLaunch = DataStoreHelper.LoadValueInt("VersionNumber", 0);
+            var versionNumber = DataStoreHelper.LoadValueInt("VersionNumber", 0);
 
-            if (FirstLaunch == 0)
+            if (versionNumber == 0)
             {
                 //first launch -> initial settings
                 DataStoreHelper.SaveValue("WidgetTitleBackgroundColor", ContextCompat.GetColor(this, Resource.Color.mdtp_red));
@@ -419,20 +419,20 @@ namespace myDepartures
             // Both widget providers are sent an explicit APPWIDGET_UPDATE with their current ids,
             // so the widgets redraw with whatever was saved above. The config save must come
             // first.
-            ComponentName r = new ComponentName(this, Java.Lang.Class.FromType(typeof(AppWidgetRoutes)).Name);
-            int[] appWidgetIds = gm.GetAppWidgetIds(r);
-            Intent updateAppWidget = new Intent(Android.App.Application.Context, typeof(AppWidgetRoutes));
-            updateAppWidget.SetAction("android.appwidget.action.APPWIDGET_UPDATE");
-            updateAppWidget.PutExtra("appWidgetIds", appWidgetIds);
-            SendBroadcast(updateAppWidget);
+            ComponentName routesProvider = new ComponentName(this, Java.Lang.Class.FromType(typeof(AppWidgetRoutes)).Name);
+            int[] routesWidgetIds = gm.GetAppWidgetIds(routesProvider);
+            Intent updateRoutesWidgets = new Intent(Android.App.Application.Context, typeof(AppWidgetRoutes));
+            updateRoutesWidgets.SetAction("android.appwidget.action.APPWIDGET_UPDATE");
+            updateRoutesWidgets.PutExtra("appWidgetIds", routesWidgetIds);
+            SendBroadcast(updateRoutesWidgets);
 
             //update Widget
-            ComponentName r2 = new ComponentName(this, Java.Lang.Class.FromType(typeof(AppWidgetDepartures)).Name);
-            int[] appWidgetIds2 = gm.GetAppWidgetIds(r2);
-            Intent updateAppWidget2 = new Intent(Android.App.Application.Context, typeof(AppWidgetDepartures));
-            updateAppWidget2.SetAction("android.appwidget.action.APPWIDGET_UPDATE");
-            updateAppWidget2.PutExtra("appWidgetIds", appWidgetIds2);
-            SendBroadcast(updateAppWidget2);
+            ComponentName departuresProvider = new ComponentName(this, Java.Lang.Class.FromType(typeof(AppWidgetDepartures)).Name);
+            int[] departuresWidgetIds = gm.GetAppWidgetIds(departuresProvider);
+            Intent updateDeparturesWidgets = new Intent(Android.App.Application.Context, typeof(AppWidgetDepartures));
+            updateDeparturesWidgets.SetAction("android.appwidget.action.APPWIDGET_UPDATE");
+            updateDeparturesWidgets.PutExtra("appWidgetIds", departuresWidgetIds);
+            SendBroadcast(updateDeparturesWidgets);
         }
 
         public void OnBackStackChanged()

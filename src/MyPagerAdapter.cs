@@ -14,9 +14,9 @@ namespace myDepartures
         {
         }
 
-        public override Fragment CreateFragment(int p0)
+        public override Fragment CreateFragment(int position)
         {
-            switch (p0)
+            switch (position)
             {
                 case 0:
                     return WelcomeSlide1.NewInstance("fragment 1");

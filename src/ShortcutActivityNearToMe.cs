@@ -44,7 +44,7 @@ namespace myDepartures
 
             AndroidX.Fragment.App.FragmentTransaction transaction = this.SupportFragmentManager.BeginTransaction();
 
-            NearToMeLoading fragmentForSongs = new NearToMeLoading();
+            NearToMeLoading loadingFragment = new NearToMeLoading();
 
             // The ads SDK is initialised before OnResume can call LoadBanner.
             MobileAds.Initialize(this);
@@ -52,7 +52,7 @@ namespace myDepartures
             ad_view_container = FindViewById<FrameLayout>(Resource.Id.ad_view_container);
             gdprHelper_ConsentSDK = new GDPRHelper_ConsentSDK(this);
 
-            transaction.Replace(Resource.Id.fragment_nearToMe, fragmentForSongs);
+            transaction.Replace(Resource.Id.fragment_nearToMe, loadingFragment);
             transaction.Commit();
         }
 
@@ -165,7 +165,7 @@ namespace myDepartures
                     adView = new AdView(this);
                     adView.AdUnitId = Resources.GetString(Resource.String.banner_ad_unit_idNear);
 
-                    AdRequest adRequestBuilder;
+                    AdRequest adRequest;
 
                     if (gdprHelper_ConsentSDK.UserConsentStatus != Model.ConsentStatus.Obtained)
                     {
@@ -175,14 +175,14 @@ namespace myDepartures
                         Bundle bundle = new Bundle();
                         bundle.PutString("npa", "1");
                         {
-                            adRequestBuilder = new AdRequest.Builder()
+                            adRequest = new AdRequest.Builder()
                                 .AddNetworkExtrasBundle(Java.Lang.Class.FromType(typeof(Google.Ads.Mediation.Admob.AdMobAdapter)), bundle)
                                 .Build();
                         }
                     }
                     else
                     {
-                        adRequestBuilder = new AdRequest.Builder().Build();
+                        adRequest = new AdRequest.Builder().Build();
                     }
 
                     // Clears the container first so at most one banner view is attached.
@@ -193,7 +193,7 @@ namespace myDepartures
                     // and then the assignment or load throws into the catch below.
                     AdSize adSize = GetAdSize();
                     adView.AdSize = adSize;
-                    adView.LoadAd(adRequestBuilder);
+                    adView.LoadAd(adRequest);
 
                     // The listener is attached after LoadAd is called.
                     adView.AdListener = new MyAdListener(adView);

@@ -244,10 +244,10 @@ namespace myDepartures
             View itemView = viewHolder.ItemView;
             Paint p = new Paint();
 
-            Paint p2 = new Paint();
-            p2.SetStyle(Paint.Style.Stroke);
-            p2.Color = Android.Graphics.Color.White;
-            p2.StrokeWidth = 10;
+            Paint borderPaint = new Paint();
+            borderPaint.SetStyle(Paint.Style.Stroke);
+            borderPaint.Color = Android.Graphics.Color.White;
+            borderPaint.StrokeWidth = 10;
 
             this.buttonInstance = null;
 
@@ -270,7 +270,7 @@ namespace myDepartures
                 }
 
                 c.DrawRoundRect(buttonInstance, cornerRadius, cornerRadius, p);
-                c.DrawRoundRect(buttonInstance, cornerRadius, cornerRadius, p2);
+                c.DrawRoundRect(buttonInstance, cornerRadius, cornerRadius, borderPaint);
                 if (buttonShowedState == ButtonsState.LEFT_VISIBLE)
                 {
                     drawText(Android.App.Application.Context.Resources.GetString(Resource.String.deletelayer).ToUpper(), c, buttonInstance);

@@ -88,7 +88,7 @@ namespace myDepartures.Adapters
             // Starting with "other" means the first section with a known mode always gets an icon.
             // Later sections get an icon only when their mode differs from the previous section's
             // mode.
-            TransitModesSimple t = TransitModesSimple.other;
+            TransitModesSimple previousMode = TransitModesSimple.other;
             // Badges are cleared before adding new ones, because holders are reused.
             vH.LinesLayout.RemoveAllViews();
             foreach (Section s in item.SectionsTransitOnly)
@@ -96,7 +96,7 @@ namespace myDepartures.Adapters
                 LinearLayout lineIdLayout = new LinearLayout(context);
                 lineIdLayout.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
                 lineIdLayout.Orientation = Orientation.Horizontal;
-                if (t != s.Transport.SimpleMode)
+                if (previousMode != s.Transport.SimpleMode)
                 {
                     ImageView ic = new ImageView(context);
                     // The icon is 20 dp square, converted to pixels for the current screen
@@ -153,7 +153,7 @@ namespace myDepartures.Adapters
                 vH.LinesLayout.AddView(lineIdLayout);
                 // The mode is remembered so the next section can tell whether the vehicle type
                 // changed.
-                t = s.Transport.SimpleMode;
+                previousMode = s.Transport.SimpleMode;
             }
         }
 

@@ -69,19 +69,19 @@ namespace myDepartures.Adapters
             {
                 // Zero means there is no valid resource id, so the swatch is not tinted and a
                 // recycled view keeps its previous tint.
-                var foo = 0;
+                var colorId = 0;
                 try
                 {
-                    foo = items[position];
+                    colorId = items[position];
                 }
                 catch (Exception ex)
                 {
                     Crashes.TrackError(ex);
                 }
 
-                if (foo != 0)
+                if (colorId != 0)
                 {
-                    var color = ContextCompat.GetColor(context, foo);
+                    var color = ContextCompat.GetColor(context, colorId);
 
                     // The colour is rebuilt from its red, green and blue parts, which drops alpha
                     // so the swatch is always fully opaque.

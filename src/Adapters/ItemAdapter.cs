@@ -200,13 +200,13 @@ namespace myDepartures.Adapters
                     RecyclerView.LayoutManager layoutManager = new LinearLayoutManager(context, RecyclerView.Vertical, false);
                     depVH.LinesList.SetLayoutManager(layoutManager);
 
-                    List<Departure> dep;
+                    List<Departure> departures;
                     // Caps the card at five departures; with 8 requested, only the first 5 are
                     // shown in their existing order.
                     if (item.RequestedDepartures.Count > 5)
-                        dep = item.RequestedDepartures.Take(5).ToList();
+                        departures = item.RequestedDepartures.Take(5).ToList();
                     else
-                        dep = item.RequestedDepartures;
+                        departures = item.RequestedDepartures;
 
                     // When no stop is enabled, the data area is hidden and the no-stop notice is
                     // shown in its place.
@@ -223,7 +223,7 @@ namespace myDepartures.Adapters
 
 
 
-                    TimetableNestedAdapter itemNest = new TimetableNestedAdapter(context, dep);
+                    TimetableNestedAdapter itemNest = new TimetableNestedAdapter(context, departures);
                     depVH.LinesList.SetAdapter(itemNest);
                     // Suppressing layout freezes the nested list so it does not scroll or relayout
                     // inside the card.
@@ -234,27 +234,27 @@ namespace myDepartures.Adapters
             if (viewHolder.ItemViewType == (int)WidgetType.Route)
             {
                 RouteItemViewHolder rItemViewHolder = viewHolder as RouteItemViewHolder;
-                var item1 = items[rItemViewHolder.AdapterPosition] as WidgetRouteData;
+                var item = items[rItemViewHolder.AdapterPosition] as WidgetRouteData;
 
-                rItemViewHolder.RouteName.Text = item1.Name;
-                rItemViewHolder.UpdateTime.Text = context.Resources.GetString(Resource.String.label_update_time) + ": " + item1?.UpdateTime.ToShortTimeString();
+                rItemViewHolder.RouteName.Text = item.Name;
+                rItemViewHolder.UpdateTime.Text = context.Resources.GetString(Resource.String.label_update_time) + ": " + item?.UpdateTime.ToShortTimeString();
 
-                if (item1 != null)
+                if (item != null)
                 {
                     RecyclerView.LayoutManager layoutManager = new LinearLayoutManager(context, RecyclerView.Vertical, false);
                     rItemViewHolder.RouteList.SetLayoutManager(layoutManager);
 
-                    List<Route> r;
+                    List<Route> routes;
                     // Takes the first three routes before sorting, so the card shows those three
                     // ordered by departure time, not the three earliest overall.
-                    if(item1.Routes.Count > 3)
-                        r = item1.Routes.Take(3).ToList(); 
+                    if(item.Routes.Count > 3)
+                        routes = item.Routes.Take(3).ToList(); 
                     else
-                        r = item1.Routes.ToList();
+                        routes = item.Routes.ToList();
 
-                    r = r.OrderBy(x => x.DepartureTime).ToList();
+                    routes = routes.OrderBy(x => x.DepartureTime).ToList();
 
-                    RouteSimplifiedAdapter itemNest = new RouteSimplifiedAdapter(context, r);
+                    RouteSimplifiedAdapter itemNest = new RouteSimplifiedAdapter(context, routes);
                     rItemViewHolder.RouteList.SetAdapter(itemNest);
                     rItemViewHolder.RouteList.SuppressLayout(true);
                 }

@@ -61,9 +61,9 @@ namespace myDepartures.Adapters
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
             int layoutID = Resource.Layout.route_data_card_with_caption_layout_simplify;
-            View view1 = LayoutInflater.From(parent.Context)
+            View view = LayoutInflater.From(parent.Context)
                 .Inflate(layoutID, parent, false);
-            return new RouteViewHolder(view1, OnClick, OnFilterClick);
+            return new RouteViewHolder(view, OnClick, OnFilterClick);
 
         }
 

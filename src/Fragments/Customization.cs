@@ -30,7 +30,7 @@ namespace myDepartures.Fragments
     public class Customization : AndroidX.Fragment.App.Fragment
     {
         private const int STORAGE_PERMISSION_REQ_ID = 11;
-        private IDrawerInterface myInterface;
+        private IDrawerInterface drawerInterface;
         private FragmentContainerView fragmentLayoutOpacity;
         private Opacity opacityFragment;
         private IdentifierColor identifierColorFragment;
@@ -86,9 +86,9 @@ namespace myDepartures.Fragments
                 ((Activity as AppCompatActivity).SupportActionBar).Title = Resources.GetString(Resource.String.customization_widget);
 
             // The drawer is locked while this screen is shown and unlocked again in OnDestroyView.
-            // myInterface stays null when OnAttach's type check fails, and then both calls do
+            // drawerInterface stays null when OnAttach's type check fails, and then both calls do
             // nothing.
-            myInterface?.lockDrawer();
+            drawerInterface?.lockDrawer();
 
             return view;
         }
@@ -102,7 +102,7 @@ namespace myDepartures.Fragments
                 // drawer interface. A host derived through another class in between is skipped,
                 // and the drawer is then left alone.
                 if (context?.GetType()?.BaseType == typeof(AndroidX.AppCompat.App.AppCompatActivity))
-                    myInterface = (IDrawerInterface)context;
+                    drawerInterface = (IDrawerInterface)context;
             }
             catch (Exception ex)
             {
@@ -329,7 +329,7 @@ namespace myDepartures.Fragments
         public override void OnDestroyView()
         {
             base.OnDestroyView();
-            myInterface?.unlockDrawer();
+            drawerInterface?.unlockDrawer();
         }
         #endregion
 

@@ -27,7 +27,7 @@ namespace myDepartures.Fragments
     {
         private List<Binding> bindings = new List<Binding>();
 
-        private IDrawerInterface myInterface;
+        private IDrawerInterface drawerInterface;
 
         public MainViewModel Vm => App.Locator.MainVM;
 
@@ -55,7 +55,7 @@ namespace myDepartures.Fragments
             departuresList.SetAdapter(adapterFiltered);
 
             // The drawer is locked while this page is shown and unlocked in OnDestroyView.
-            myInterface?.lockDrawer();
+            drawerInterface?.lockDrawer();
 
             return view;
         }
@@ -67,10 +67,10 @@ namespace myDepartures.Fragments
             try
             {
                 // Only an activity whose direct base type is AppCompatActivity is used as the
-                // drawer host; a deeper subclass leaves myInterface null.
+                // drawer host; a deeper subclass leaves drawerInterface null.
                 if (context?.GetType()?.BaseType == typeof(AppCompatActivity))
                 {
-                    myInterface = (IDrawerInterface)context;
+                    drawerInterface = (IDrawerInterface)context;
                 }
             }
             catch (Exception e)
@@ -139,7 +139,7 @@ namespace myDepartures.Fragments
         public override void OnDestroyView()
         {
             base.OnDestroyView();
-            myInterface?.unlockDrawer();
+            drawerInterface?.unlockDrawer();
         }
 
         private void attachBinding()

@@ -170,10 +170,10 @@ namespace myDepartures.Fragments
             CollapsingToolbarLayout appBar = view.FindViewById<CollapsingToolbarLayout>(Resource.Id.collapsingToolbarNearToMe);
             appBar.Title = NearToMeVM.WidgetDeparturesData.Boards[boardIndex].Place?.Name;
 
-            var TB = view.FindViewById<MaterialToolbar>(Resource.Id.mainToolbar);
-            if (TB != null)
+            var toolbar = view.FindViewById<MaterialToolbar>(Resource.Id.mainToolbar);
+            if (toolbar != null)
             {
-                (Activity as AppCompatActivity).SetSupportActionBar(TB);
+                (Activity as AppCompatActivity).SetSupportActionBar(toolbar);
                 ((Activity as AppCompatActivity).SupportActionBar).SetDisplayHomeAsUpEnabled(true);
             }
 

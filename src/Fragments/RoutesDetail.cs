@@ -28,7 +28,7 @@ namespace myDepartures.Fragments
     {
         private List<Binding> bindings = new List<Binding>();
 
-        private IDrawerInterface myInterface;
+        private IDrawerInterface drawerInterface;
 
         public MainViewModel Vm => App.Locator.MainVM;
 
@@ -51,7 +51,7 @@ namespace myDepartures.Fragments
             routesList.SetAdapter(adapter);
 
             // The drawer is locked while this page is shown and unlocked in OnDestroyView.
-            myInterface?.lockDrawer();
+            drawerInterface?.lockDrawer();
 
             return view;
         }
@@ -63,10 +63,10 @@ namespace myDepartures.Fragments
             try
             {
                 // Only an activity whose direct base type is AppCompatActivity is used as the
-                // drawer host; a deeper subclass leaves myInterface null.
+                // drawer host; a deeper subclass leaves drawerInterface null.
                 if (context?.GetType()?.BaseType == typeof(AppCompatActivity))
                 {
-                    myInterface = (IDrawerInterface)context;
+                    drawerInterface = (IDrawerInterface)context;
                 }
             }
             catch (Exception e)
@@ -126,7 +126,7 @@ namespace myDepartures.Fragments
         public override void OnDestroyView()
         {
             base.OnDestroyView();
-            myInterface?.unlockDrawer();
+            drawerInterface?.unlockDrawer();
         }
 
         private void attachBinding()

@@ -34,8 +34,8 @@ namespace myDepartures.FragmentsPreference
     {
         public MainViewModel Vm => App.Locator.MainVM;
         List<Binding> bindings = new List<Binding>();
-        Preference myPref;
-        IDrawerInterface myInterface;
+        Preference personalDataPref;
+        IDrawerInterface drawerInterface;
         private ISharedPreferences mSettings;
         IShowConsentForm showConsentForm;
         ListPreference AppThemeStr;
@@ -49,9 +49,9 @@ namespace myDepartures.FragmentsPreference
         {
 
             (Activity as AppCompatActivity).SupportActionBar.Title = Resources.GetString(Resource.String.action_settings);
-            // myInterface is set in OnAttach, which runs before the view is created, so the lock
-            // applies when the host is a direct AppCompatActivity subclass.
-            myInterface?.lockDrawer();
+            // drawerInterface is set in OnAttach, which runs before the view is created, so the
+            // lock applies when the host is a direct AppCompatActivity subclass.
+            drawerInterface?.lockDrawer();
 
             return base.OnCreateView(inflater, container, savedInstanceState);
         }
@@ -75,13 +75,13 @@ namespace myDepartures.FragmentsPreference
             mSettings = PreferenceManager.GetDefaultSharedPreferences(Activity);
             mSettings.RegisterOnSharedPreferenceChangeListener(this);
 
-            myPref = FindPreference("personalData");
+            personalDataPref = FindPreference("personalData");
             // Added here and removed in OnPause, so every resume adds exactly one handler.
-            myPref.PreferenceClick += MyPref_PreferenceClick;
+            personalDataPref.PreferenceClick += PersonalDataPref_PreferenceClick;
 
             // The personal-data entry is shown only when the stored flag is true; with no stored
             // value it stays hidden.
-            myPref.Visible = DataStoreHelper.LoadValueBool("UserLocationInEeaOrUnknown", false);
+            personalDataPref.Visible = DataStoreHelper.LoadValueBool("UserLocationInEeaOrUnknown", false);
 
             attachBinding();
             SetAppThemeSummary();
@@ -89,7 +89,7 @@ namespace myDepartures.FragmentsPreference
 
         }
 
-        private void MyPref_PreferenceClick(object sender, Preference.PreferenceClickEventArgs e)
+        private void PersonalDataPref_PreferenceClick(object sender, Preference.PreferenceClickEventArgs e)
         {
             showConsentForm?.ShowConsentForm();
         }
@@ -155,7 +155,7 @@ namespace myDepartures.FragmentsPreference
                 // subclass leaves both interfaces null and the calls that use them do nothing.
                 if (context?.GetType()?.BaseType == typeof(AppCompatActivity))
                 {
-                    myInterface = (IDrawerInterface)context;
+                    drawerInterface = (IDrawerInterface)context;
                 }
             }
             catch (Exception ex)
@@ -182,7 +182,7 @@ namespace myDepartures.FragmentsPreference
         public override void OnDestroyView()
         {
             base.OnDestroyView();
-            myInterface?.unlockDrawer();
+            drawerInterface?.unlockDrawer();
         }
 
         private void detachBinding()
@@ -199,7 +199,7 @@ namespace myDepartures.FragmentsPreference
             detachBinding();
 
             mSettings.UnregisterOnSharedPreferenceChangeListener(this);
-            myPref.PreferenceClick -= MyPref_PreferenceClick;
+            personalDataPref.PreferenceClick -= PersonalDataPref_PreferenceClick;
             base.OnPause();
         }
 

@@ -644,32 +644,32 @@ namespace myDepartures.ViewModel {
         // picked by the device country, with GB as the fallback.
         if (loadedVersionNumber == 0) {
           var country = Java.Util.Locale.Default.Country;
-          string charsetName = String.Empty;
+          string assetName = String.Empty;
           switch (country) {
             case "GB":
-              charsetName = nameof(Resource.Raw.UserData_GB);
+              assetName = nameof(Resource.Raw.UserData_GB);
               break;
             case "US":
-              charsetName = nameof(Resource.Raw.UserData_US);
+              assetName = nameof(Resource.Raw.UserData_US);
               break;
             case "CZ":
-              charsetName = nameof(Resource.Raw.UserData_CZ);
+              assetName = nameof(Resource.Raw.UserData_CZ);
               break;
             case "ES":
-              charsetName = nameof(Resource.Raw.UserData_ES);
+              assetName = nameof(Resource.Raw.UserData_ES);
               break;
             case "FR":
-              charsetName = nameof(Resource.Raw.UserData_FR);
+              assetName = nameof(Resource.Raw.UserData_FR);
               break;
             case "DE":
-              charsetName = nameof(Resource.Raw.UserData_DE);
+              assetName = nameof(Resource.Raw.UserData_DE);
               break;
             default:
-              charsetName = nameof(Resource.Raw.UserData_GB);
+              assetName = nameof(Resource.Raw.UserData_GB);
               break;
           }
           try {
-            using var stream = Application.Context.Assets.Open(charsetName);
+            using var stream = Application.Context.Assets.Open(assetName);
             var text = new StringBuilder();
             var reader =
                  new BufferedReader(

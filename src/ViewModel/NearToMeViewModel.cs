@@ -245,29 +245,29 @@ namespace myDepartures.ViewModel
         {
           return false;
         }
-        var networkCharacteristics = connectivityManager.GetNetworkCapabilities(activeNetwork);
+        var networkCapabilities = connectivityManager.GetNetworkCapabilities(activeNetwork);
 
-        if (networkCharacteristics == null)
+        if (networkCapabilities == null)
         {
           return false;
         }
 
-        if (networkCharacteristics.HasTransport(Android.Net.TransportType.Cellular))
+        if (networkCapabilities.HasTransport(Android.Net.TransportType.Cellular))
         {
           return true;
         }
 
-        if (networkCharacteristics.HasTransport(Android.Net.TransportType.Wifi))
+        if (networkCapabilities.HasTransport(Android.Net.TransportType.Wifi))
         {
           return true;
         }
 
-        if (networkCharacteristics.HasTransport(Android.Net.TransportType.WifiAware))
+        if (networkCapabilities.HasTransport(Android.Net.TransportType.WifiAware))
         {
           return true;
         }
 
-        if (networkCharacteristics.HasTransport(Android.Net.TransportType.Ethernet))
+        if (networkCapabilities.HasTransport(Android.Net.TransportType.Ethernet))
         {
           return true;
         }
