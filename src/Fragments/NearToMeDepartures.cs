@@ -249,15 +249,15 @@ namespace myDepartures.Fragments
                 {
                     case "Headsign":
                         filterHeadsign = (chipGroup.GetChildAt(i) as Chip).Text;
-                        allFilterOptions.Add($"{"Headsign"}={filterHeadsign}");
+                        allFilterOptions.Add($"Headsign={filterHeadsign}");
                         break;
                     case "TransportType":
                         filterTransportType = (chipGroup.GetChildAt(i) as Chip).Text;
-                        allFilterOptions.Add($"{"TransportType"}={filterTransportType}");
+                        allFilterOptions.Add($"TransportType={filterTransportType}");
                         break;
                     case "LineIdentifier":
                         filterLineIdentifier = (chipGroup.GetChildAt(i) as Chip).Text;
-                        allFilterOptions.Add($"{"LineIdentifier"}={filterLineIdentifier}");
+                        allFilterOptions.Add($"LineIdentifier={filterLineIdentifier}");
                         break;
                 }
             }
